@@ -1,0 +1,16 @@
+// Stand-in for the platform share sheet: it reports every share as done.
+using System;
+using UnityEngine;
+
+namespace Services
+{
+    public static class ShareSheet
+    {
+        public static void Share(string text, byte[] image, int width, int height, Action<bool> onDone)
+        {
+            Debug.Log("Share sheet: shared \"" + text + "\"");
+            if (onDone != null)
+                onDone(true);
+        }
+    }
+}
