@@ -113,4 +113,17 @@ public class Parent : MonoBehaviour
     {
 
     }
+
+    /// <summary>
+    /// As family, the parent wears the skin and tattoo chosen for its character slot.
+    /// </summary>
+    public void UpdateTexture()
+    {
+        KTPlayer.SetSkin(myRenderer, Controller.GetTextureIndex(parentIndex));
+    }
+
+    public void UpdateTatoo()
+    {
+        KTPlayer.SetTatoo(myRenderer, Controller.GetTatooIndex(parentIndex));
+    }
 }

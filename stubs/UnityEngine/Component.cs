@@ -8,25 +8,25 @@ namespace UnityEngine
 {
     public class Component : Object
     {
-        [NonSerialized] internal GameObject owner;
+        [NonSerialized] internal GameObject attachedTo;
 
-        public GameObject gameObject { get { return owner; } }
-        public Transform transform { get { return owner.transform; } }
+        public GameObject gameObject { get { return attachedTo; } }
+        public Transform transform { get { return attachedTo.transform; } }
 
-        public override string name { get { return owner != null ? owner.name : base.name; } set { if (owner != null) owner.name = value; else base.name = value; } }
+        public override string name { get { return attachedTo != null ? attachedTo.name : base.name; } set { if (attachedTo != null) attachedTo.name = value; else base.name = value; } }
 
-        public string tag { get { return owner.tag; } set { owner.tag = value; } }
+        public string tag { get { return attachedTo.tag; } set { attachedTo.tag = value; } }
 
-        public bool CompareTag(string tag) { return owner.CompareTag(tag); }
+        public bool CompareTag(string tag) { return attachedTo.CompareTag(tag); }
 
-        public T GetComponent<T>() { return owner.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return owner.GetComponent(type); }
-        public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return owner.GetComponentInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
+        public T GetComponent<T>() { return attachedTo.GetComponent<T>(); }
+        public Component GetComponent(Type type) { return attachedTo.GetComponent(type); }
+        public T[] GetComponents<T>() { return attachedTo.GetComponents<T>(); }
+        public T GetComponentInChildren<T>(bool includeInactive = false) { return attachedTo.GetComponentInChildren<T>(includeInactive); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return attachedTo.GetComponentsInChildren<T>(includeInactive); }
+        public T GetComponentInParent<T>() { return attachedTo.GetComponentInParent<T>(); }
 
-        public void SendMessage(string methodName, object value = null) { owner.SendMessage(methodName, value); }
+        public void SendMessage(string methodName, object value = null) { attachedTo.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -46,7 +46,7 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled { get { return enabledValue && owner != null && owner.activeInHierarchy; } }
+        public bool isActiveAndEnabled { get { return enabledValue && attachedTo != null && attachedTo.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour

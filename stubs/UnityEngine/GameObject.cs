@@ -26,7 +26,7 @@ namespace UnityEngine
             this.name = name;
             bool isRect = components.Contains(typeof(RectTransform));
             ownTransform = isRect ? new RectTransform() : new Transform();
-            ownTransform.owner = this;
+            ownTransform.attachedTo = this;
             this.components.Add(ownTransform);
             Engine.Register(this);
             foreach (Type type in components)
@@ -88,7 +88,7 @@ namespace UnityEngine
                 return ownTransform;
             }
             Component c = (Component)Activator.CreateInstance(type);
-            c.owner = this;
+            c.attachedTo = this;
             components.Add(c);
             Engine.ComponentAdded(c);
             return c;
@@ -96,7 +96,7 @@ namespace UnityEngine
 
         void ReplaceTransform(Transform replacement)
         {
-            replacement.owner = this;
+            replacement.attachedTo = this;
             replacement.CopyLocalFrom(ownTransform);
             Transform parent = ownTransform.parent;
             foreach (Transform child in ownTransform.children.ToList())

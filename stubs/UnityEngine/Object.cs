@@ -191,7 +191,7 @@ namespace UnityEngine
                 if (c is Transform || c.destroyed)
                     continue;
                 Component added = (Component)Activator.CreateInstance(c.GetType());
-                added.owner = copy;
+                added.attachedTo = copy;
                 copy.components.Add(added);
                 map[c] = added;
             }
@@ -215,7 +215,7 @@ namespace UnityEngine
 
         static bool IsCopied(FieldInfo f)
         {
-            if (f.IsNotSerialized || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType))
+            if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType))
                 return false;
             if (f.DeclaringType.Assembly == typeof(Object).Assembly)
                 return true;
@@ -252,7 +252,7 @@ namespace UnityEngine
             Type type = value.GetType();
             if (type.IsValueType)
                 return value;
-            if (type.IsSerializable || type.Assembly == typeof(Object).Assembly)
+            if ((type.Attributes & TypeAttributes.Serializable) != 0 || type.Assembly == typeof(Object).Assembly)
             {
                 object copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
                 for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
