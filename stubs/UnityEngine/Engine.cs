@@ -22,6 +22,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();
         static readonly List<Action> frameHooks = new List<Action>();
         static readonly List<Action> resetHooks = new List<Action>();
+        static readonly List<Action> inputActions = new List<Action>();
         static bool building;
         static string pendingScene;
         internal static string activeScene = string.Empty;
@@ -59,7 +60,7 @@ namespace UnityEngine
                 Step();
         }
 
-        /// <summary>One frame: Start, contacts, Update, Invoke, coroutines, tweens, LateUpdate, visibility, destroys, scene load.</summary>
+        /// <summary>One frame: Start, input, contacts, Update, Invoke, coroutines, tweens, LateUpdate, visibility, destroys, scene load.</summary>
         public static void Step()
         {
             Time.Advance(1f / frameRate);
@@ -72,6 +73,18 @@ namespace UnityEngine
                     IEnumerator routine = Call(mb, "Start") as IEnumerator;
                     if (routine != null)
                         StartCoroutine(mb, routine, null);
+                }
+            }
+            foreach (Action input in inputActions.ToList())
+            {
+                inputActions.Remove(input);
+                try
+                {
+                    input();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
                 }
             }
             Physics.RunContacts();
@@ -92,6 +105,9 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Runs the action in the next frame where Unity handles input: after Start, before Update.</summary>
+        public static void Dispatch(Action action) { inputActions.Add(action); }
+
         /// <summary>Destroys every object and clears every registry, for a test that starts afresh.</summary>
         public static void Reset()
         {
@@ -104,6 +120,7 @@ namespace UnityEngine
             coroutines.Clear();
             invokes.Clear();
             pendingDestroys.Clear();
+            inputActions.Clear();
             sceneBuilders.Clear();
             pendingScene = null;
             activeScene = string.Empty;

@@ -1,0 +1,264 @@
+// The start: loads Splash and runs the game's frames, reading typed commands, one a line, until
+// the end of input, quit, or Application.Quit.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+public static class Program
+{
+    public static int Main()
+    {
+        Scenes.Register();
+        SceneManager.LoadScene("Splash");
+        Engine.Run(0.1f);
+        Host host = new Host();
+        string line;
+        while (!Application.quitRequested && (line = Console.ReadLine()) != null && host.Execute(line))
+        {
+        }
+        return 0;
+    }
+}
+
+/// <summary>
+/// The typed commands: what a player's finger and Unity's input would do.
+/// </summary>
+public class Host
+{
+    public const string Commands = "click Type.Method [args] | click ButtonName [n] | drag x y | release | touch Name | leave Name | toggle Name | key Name | wait seconds | screen | load Scene | quit";
+
+    int soundsShown;
+    string sceneShown = string.Empty;
+    bool dragging;
+
+    /// <summary>Runs one command and prints what followed; false on quit.</summary>
+    public bool Execute(string line)
+    {
+        string[] words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0)
+            return true;
+        Console.WriteLine("> " + line.Trim());
+        string[] args = words.Skip(1).ToArray();
+        switch (words[0])
+        {
+            case "click": Click(args); break;
+            case "drag": Drag(args); break;
+            case "release": Release(); break;
+            case "touch": Contact(args, true); break;
+            case "leave": Contact(args, false); break;
+            case "toggle": Toggle(args); break;
+            case "key": Key(args); break;
+            case "wait": Wait(args); break;
+            case "screen": Screen(); break;
+            case "load": Frame(() => SceneManager.LoadScene(Arg(args, 0))); break;
+            case "quit": return false;
+            default: Console.WriteLine("unknown command '" + words[0] + "'; the commands are: " + Commands); break;
+        }
+        Report();
+        return true;
+    }
+
+    static string Arg(string[] args, int index) { return index < args.Length ? args[index] : string.Empty; }
+
+    /// <summary>The action runs where Unity handles input, inside one frame.</summary>
+    static void Frame(Action action)
+    {
+        Engine.Dispatch(action);
+        Engine.Step();
+    }
+
+    void Report()
+    {
+        foreach (string sound in AudioSource.played.Skip(soundsShown))
+            Console.WriteLine("sound: " + sound);
+        soundsShown = AudioSource.played.Count;
+        string scene = SceneManager.GetActiveScene().name;
+        if (scene != sceneShown)
+            Console.WriteLine("scene: " + scene);
+        sceneShown = scene;
+    }
+
+    #region Commands
+
+    /// <summary>A public handler on the active component of that type, or the onClick of a button by name.</summary>
+    void Click(string[] args)
+    {
+        string target = Arg(args, 0);
+        int dot = target.LastIndexOf('.');
+        if (dot < 0)
+        {
+            PressButton(target, args.Skip(1).ToArray());
+            return;
+        }
+        string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
+        Type type = typeof(GameController).Assembly.GetTypes().Concat(typeof(Object).Assembly.GetTypes())
+            .FirstOrDefault(t => t.Name == typeName || t.FullName == typeName);
+        Component component = type == null ? null : Object.FindObjectsOfType(type).OfType<Component>().FirstOrDefault(c => !(c is Behaviour) || ((Behaviour)c).enabled);
+        MethodInfo method = type == null ? null : type.GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length - 1);
+        if (component == null || method == null)
+        {
+            Console.WriteLine(component == null ? "no active " + typeName : "no public " + typeName + "." + methodName + " taking " + (args.Length - 1) + " arguments");
+            return;
+        }
+        object[] values;
+        try
+        {
+            values = method.GetParameters().Select((p, i) => Value(args[i + 1], p.ParameterType)).ToArray();
+        }
+        catch (Exception e)
+        {
+            Console.WriteLine("bad argument: " + e.Message);
+            return;
+        }
+        Frame(() =>
+        {
+            try
+            {
+                method.Invoke(component, values);
+            }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogException(e.InnerException);
+            }
+        });
+    }
+
+    static object Value(string text, Type type)
+    {
+        if (type == typeof(string))
+            return text;
+        if (type.IsEnum)
+            return Enum.Parse(type, text);
+        if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+        {
+            GameObject go = Named<Transform>(text).Select(t => t.gameObject).FirstOrDefault();
+            if (go == null)
+                throw new ArgumentException("no active object named " + text);
+            return type == typeof(GameObject) ? (object)go : go.GetComponent(type);
+        }
+        return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>Active objects of that type whose name, without "(Clone)", is the one given.</summary>
+    static List<T> Named<T>(string name) where T : Component
+    {
+        return Object.FindObjectsOfType<T>().Where(c => c.name == name || c.name.Replace("(Clone)", string.Empty) == name).ToList();
+    }
+
+    void PressButton(string name, string[] args)
+    {
+        List<Button> buttons = Named<Button>(name);
+        int n;
+        Button button = int.TryParse(Arg(args, 0), out n) ? buttons.ElementAtOrDefault(n - 1) : buttons.FirstOrDefault();
+        if (button == null)
+            Console.WriteLine("no active button " + name);
+        else if (!button.interactable)
+            Console.WriteLine(name + " is not interactable");
+        else
+            Frame(() => button.onClick.Invoke());
+    }
+
+    void Drag(string[] args)
+    {
+        UIJoystick joystick = Object.FindObjectOfType<UIJoystick>();
+        float x, y;
+        if (joystick == null || !float.TryParse(Arg(args, 0), out x) || !float.TryParse(Arg(args, 1), out y))
+        {
+            Console.WriteLine(joystick == null ? "no joystick" : "drag takes x and y, each from -1 to 1");
+            return;
+        }
+        PointerEventData e = new PointerEventData { position = joystick.GetComponent<RectTransform>().anchoredPosition + new Vector2(x, y) * joystick.radius };
+        bool begin = !dragging;
+        dragging = true;
+        Frame(() =>
+        {
+            if (begin)
+                joystick.OnBeginDrag(e);
+            joystick.OnDrag(e);
+        });
+    }
+
+    void Release()
+    {
+        UIJoystick joystick = Object.FindObjectOfType<UIJoystick>();
+        dragging = false;
+        if (joystick != null)
+            Frame(() => joystick.OnEndDrag(new PointerEventData()));
+    }
+
+    /// <summary>The player's collider meets or leaves the nearest active object of that name.</summary>
+    void Contact(string[] args, bool meet)
+    {
+        GameController controller = GameController.SharedController();
+        Collider player = controller && controller.player ? controller.player.GetComponent<Collider>() : null;
+        Collider other = player == null ? null : Named<Collider>(Arg(args, 0)).Where(c => c.enabled && c != player)
+            .OrderBy(c => (c.transform.position - player.transform.position).sqrMagnitude).FirstOrDefault();
+        if (other == null)
+        {
+            Console.WriteLine(player == null ? "no player yet" : "nothing to touch named " + Arg(args, 0));
+            return;
+        }
+        Frame(() =>
+        {
+            if (meet)
+                Physics.ReportContact(player, other);
+            else
+                Physics.ReportSeparation(player, other);
+        });
+    }
+
+    void Toggle(string[] args)
+    {
+        Toggle toggle = Named<Toggle>(Arg(args, 0)).FirstOrDefault();
+        if (toggle == null)
+            Console.WriteLine("no active toggle " + Arg(args, 0));
+        else if (!toggle.interactable)
+            Console.WriteLine(toggle.name + " is not interactable");
+        else
+            Frame(() => toggle.isOn = !toggle.isOn);
+    }
+
+    void Key(string[] args)
+    {
+        KeyCode key;
+        if (!Enum.TryParse(Arg(args, 0), out key))
+        {
+            Console.WriteLine("no key " + Arg(args, 0) + "; keys: " + string.Join(", ", Enum.GetNames(typeof(KeyCode))));
+            return;
+        }
+        Input.PressKey(key);
+        Engine.Step();
+    }
+
+    void Wait(string[] args)
+    {
+        float seconds;
+        if (float.TryParse(Arg(args, 0), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds) && seconds > 0)
+            Engine.Run(seconds);
+        else
+            Console.WriteLine("wait takes a number of seconds");
+    }
+
+    /// <summary>Every active text that says something, and every active button.</summary>
+    static void Screen()
+    {
+        Console.WriteLine("scene " + SceneManager.GetActiveScene().name + ", game time " + Time.time.ToString("0.00") + "s" + (Time.timeScale == 0 ? ", paused" : string.Empty));
+        foreach (UIBehaviour ui in Object.FindObjectsOfType<UIBehaviour>())
+        {
+            Text text = ui as Text;
+            Button button = ui as Button;
+            if (text != null && text.text.Length > 0)
+                Console.WriteLine("  text   " + text.name + ": " + text.text.Replace("\n", " / "));
+            else if (button != null)
+                Console.WriteLine("  button " + button.name + (button.interactable ? string.Empty : " (not interactable)"));
+        }
+    }
+
+    #endregion
+}
