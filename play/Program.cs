@@ -245,18 +245,25 @@ public class Host
             Console.WriteLine("wait takes a number of seconds");
     }
 
-    /// <summary>Every active text that says something, and every active button.</summary>
+    /// <summary>Every active text that says something, every active button, and the toggles.</summary>
     static void Screen()
     {
         Console.WriteLine("scene " + SceneManager.GetActiveScene().name + ", game time " + Time.time.ToString("0.00") + "s" + (Time.timeScale == 0 ? ", paused" : string.Empty));
+        GameController controller = GameController.SharedController();
+        if (controller && controller.player)
+        {
+            Transform player = controller.player.transform;
+            Console.WriteLine("  player at " + player.position + ", heading " + player.eulerAngles.y.ToString("0") + ", " + controller.player.State);
+        }
         foreach (UIBehaviour ui in Object.FindObjectsOfType<UIBehaviour>())
         {
             Text text = ui as Text;
-            Button button = ui as Button;
+            Selectable selectable = ui as Selectable;
             if (text != null && text.text.Length > 0)
                 Console.WriteLine("  text   " + text.name + ": " + text.text.Replace("\n", " / "));
-            else if (button != null)
-                Console.WriteLine("  button " + button.name + (button.interactable ? string.Empty : " (not interactable)"));
+            else if (selectable is Button || selectable is Toggle)
+                Console.WriteLine((selectable is Button ? "  button " : "  toggle ") + selectable.name + (selectable is Toggle ? (((Toggle)selectable).isOn ? " (on)" : " (off)") : string.Empty)
+                    + (selectable.interactable ? string.Empty : " (not interactable)"));
         }
     }
 

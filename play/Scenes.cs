@@ -76,6 +76,14 @@ public static class Scenes
         return go;
     }
 
+    /// <summary>The object's icon on the maps.</summary>
+    static void MapItem(GameObject go, string icon)
+    {
+        bl_MiniMapItem item = go.AddComponent<bl_MiniMapItem>();
+        item.GraphicPrefab = mapIcon;
+        item.Icon = new Sprite { name = icon };
+    }
+
     static T Box<T>(GameObject go, Vector3 size, bool isTrigger) where T : Collider
     {
         T c = go.AddComponent<T>();
@@ -455,18 +463,18 @@ public static class Scenes
         GameObject food = Make("foodItemsParent", null);
         for (int i = 0; i < 2; i++)
         {
-            GameObject meat = At(Make("Meat_" + (i + 1), food, typeof(Food), typeof(Rigidbody), typeof(PhotonView), typeof(bl_MiniMapItem)), -20, 10 + 10 * i);
+            GameObject meat = At(Make("Meat_" + (i + 1), food, typeof(Food), typeof(Rigidbody), typeof(PhotonView)), -20, 10 + 10 * i);
             Box<BoxCollider>(meat, Vector3.one, true);
-            meat.GetComponent<bl_MiniMapItem>().GraphicPrefab = mapIcon;
+            MapItem(meat, "map_red");
         }
         Box<BoxCollider>(At(Make("Water", null, typeof(Water)), 30, 0), new Vector3(10, 1, 10), true);
 
         GameObject magicItems = Hidden(Make("magicItemsParent", null));
         for (int i = 0; i < 3; i++)
         {
-            GameObject mushroom = At(Make("Mushroom_" + (i + 1), magicItems, typeof(Mushroom), typeof(SphereCollider), typeof(bl_MiniMapItem)), -30, -5 - 10 * i);
+            GameObject mushroom = At(Make("Mushroom_" + (i + 1), magicItems, typeof(Mushroom), typeof(SphereCollider)), -30, -5 - 10 * i);
             mushroom.GetComponent<SphereCollider>().isTrigger = true;
-            mushroom.GetComponent<bl_MiniMapItem>().GraphicPrefab = mapIcon;
+            MapItem(mushroom, "map_mushroom");
         }
         GameObject giants = Hidden(Make("giantBossesParent", null));
         for (int i = 0; i < 3; i++)
@@ -525,7 +533,7 @@ public static class Scenes
 
     static void BuildTask(string name, int taskNumber, int miniTaskNumber, int maxMiniTasks, float x, float z)
     {
-        GameObject go = At(Make(name, null, typeof(Task), typeof(bl_MiniMapItem)), x, z);
+        GameObject go = At(Make(name, null, typeof(Task)), x, z);
         Box<BoxCollider>(go, new Vector3(2, 2, 2), true);
         Make("particleEffect", go, typeof(ParticleSystem));
         Task task = go.GetComponent<Task>();
@@ -533,7 +541,7 @@ public static class Scenes
         task.miniTaskNumber = miniTaskNumber;
         task.maxMiniTasks = maxMiniTasks;
         task.taskText = miniTaskNumber == -1 ? "You found the old den!" : "You found all the lost cubs!";
-        go.GetComponent<bl_MiniMapItem>().GraphicPrefab = mapIcon;
+        MapItem(go, "book");
     }
 
     static GameObject BuildGameUI(GameObject parent, ChatMessageRow chatRowPrefab)
