@@ -145,10 +145,11 @@ public class Host
         return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
     }
 
-    /// <summary>Active objects of that type whose name, without "(Clone)", is the one given.</summary>
+    /// <summary>Active objects of that type whose name, without "(Clone)", is the one given, or that have a script of that name.</summary>
     static List<T> Named<T>(string name) where T : Component
     {
-        return Object.FindObjectsOfType<T>().Where(c => c.name == name || c.name.Replace("(Clone)", string.Empty) == name).ToList();
+        return Object.FindObjectsOfType<T>().Where(c => c.name == name || c.name.Replace("(Clone)", string.Empty) == name
+            || c.GetComponents<MonoBehaviour>().Any(m => m.GetType().Name == name)).ToList();
     }
 
     void PressButton(string name, string[] args)
@@ -254,6 +255,9 @@ public class Host
         {
             Transform player = controller.player.transform;
             Console.WriteLine("  player at " + player.position + ", heading " + player.eulerAngles.y.ToString("0") + ", " + controller.player.State);
+            GameUI hud = controller.uiController.uIHandler.gameUI;
+            Console.WriteLine("  health " + hud.healthSlider.CurrentValue.ToString("0.#") + ", thirst " + hud.thirstSlider.CurrentValue.ToString("0.00")
+                + ", hunger " + hud.hungerSlider.CurrentValue.ToString("0.00") + ", stamina " + hud.staminaSlider.fillAmount.ToString("0.00") + ", eat bar " + hud.eatProgressBar.fillAmount.ToString("0.00"));
         }
         foreach (UIBehaviour ui in Object.FindObjectsOfType<UIBehaviour>())
         {

@@ -21,7 +21,7 @@ public class KTPlayer : MonoBehaviour
     public float attackRange = 8f;
     public int attackDamage = 25;
     public float invincibilityDuration = 10f;
-    public float helpRange = 60f;
+    public float helpRange = 30f;
     public float drinkRate = 0.3f;
     public float eatHealValue = 30f;
     public Vector3 carryOffset = new Vector3(0, 1, 2);
