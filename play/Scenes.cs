@@ -376,7 +376,8 @@ public static class Scenes
         {
             new TutorialData { key = "CraftTutorial", value = "Spend your points on magic spells." },
             new TutorialData { key = "BattlesTutorial", value = "Win a level with more than one star to open the next." },
-            new TutorialData { key = "MapTutorial", value = "The map shows where everything is." }
+            new TutorialData { key = "MapTutorial", value = "The map shows where everything is." },
+            new TutorialData { key = "CallTutorial", value = "Call your family when enemies come." }
         };
         TutorialController tutorials = built.Last().GetComponent<TutorialController>();
         tutorials.tutorialViewPrefab = tutorialPrefab;
@@ -541,6 +542,7 @@ public static class Scenes
         task.miniTaskNumber = miniTaskNumber;
         task.maxMiniTasks = maxMiniTasks;
         task.taskText = miniTaskNumber == -1 ? "You found the old den!" : "You found all the lost cubs!";
+        task.hideGameObjectOnCompletion = true;
         MapItem(go, "book");
     }
 
@@ -564,6 +566,7 @@ public static class Scenes
             "plasmaButton", "superButton", "drinkButton", "eatButton", "runButton", "meResetBossesButton", "pickUpButton", "dropButton", "questsButton",
             "callButton", "gameQuitButton", "chatButton", "attackButton", "jumpButton", "menuButton", "mapButton" })
             Press(button, gameUI);
+        UI("CallTutorial", gameUI.transform.Find("callButton").gameObject, typeof(TutorialCheck)).GetComponent<TutorialCheck>().shouldPauseGame = true;
         GameObject chat = Hidden(UI("chatPanel", gameUI, typeof(ChatUIPanel)));
         chat.GetComponent<ChatUIPanel>().rowPrefab = chatRowPrefab;
         Press("sendButton", chat);
