@@ -624,8 +624,9 @@ public static class Scenes
         int[] unlockLevels = { 1, 1, 2, 3, 1, 4, 5, 6 };
         foreach (MagicType magicType in Enum.GetValues(typeof(MagicType)))
         {
-            GameObject spell = UI("Magic_" + magicType, pages[1], typeof(MagicSpellButton));
-            MagicSpellButton button = spell.GetComponent<MagicSpellButton>();
+            GameObject spell = Press("Magic_" + magicType, pages[1]);
+            MagicSpellButton button = spell.AddComponent<MagicSpellButton>();
+            spell.GetComponent<Button>().onClick.AddListener(button.OnPurchasePressed);
             button.magicType = magicType;
             button.unlockLevel = unlockLevels[(int)magicType];
             button.purchasePrice = 1000 + 500 * (int)magicType;

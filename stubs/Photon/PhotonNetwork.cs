@@ -86,7 +86,7 @@ public class SentRpc
 public static class PhotonNetwork
 {
     static readonly List<Room> rooms = new List<Room>();
-    static readonly Queue<Action> callbacks = new Queue<Action>();
+    static readonly List<KeyValuePair<int, Action>> callbacks = new List<KeyValuePair<int, Action>>();
     static int nextActorId, nextViewId;
 
     public static readonly ServerSettings PhotonServerSettings = new ServerSettings();
@@ -127,13 +127,15 @@ public static class PhotonNetwork
 
     #region Callbacks
 
-    static void Later(Action action) { callbacks.Enqueue(action); }
+    static void Later(Action action) { callbacks.Add(new KeyValuePair<int, Action>(Time.frameCount, action)); }
 
     static void DispatchCallbacks()
     {
-        int count = callbacks.Count;
-        for (int i = 0; i < count; i++)
-            callbacks.Dequeue()();
+        foreach (KeyValuePair<int, Action> callback in callbacks.Where(c => c.Key < Time.frameCount).ToList())
+        {
+            callbacks.Remove(callback);
+            callback.Value();
+        }
     }
 
     static void Notify(Action<Photon.PunBehaviour> callback)

@@ -1,22 +1,24 @@
 // Stand-in for the platform share sheet: it reports every share as done, on the next frame.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Services
 {
     public static class ShareSheet
     {
-        static readonly List<Action> reports = new List<Action>();
+        static readonly List<KeyValuePair<int, Action>> reports = new List<KeyValuePair<int, Action>>();
 
         static ShareSheet()
         {
             Engine.AddFrameHook(() =>
             {
-                Action[] due = reports.ToArray();
-                reports.Clear();
-                foreach (Action report in due)
-                    report();
+                foreach (KeyValuePair<int, Action> report in reports.Where(r => r.Key < Time.frameCount).ToList())
+                {
+                    reports.Remove(report);
+                    report.Value();
+                }
             });
             Engine.AddResetHook(reports.Clear);
         }
@@ -25,7 +27,7 @@ namespace Services
         {
             Debug.Log("Share sheet: shared \"" + text + "\"");
             if (onDone != null)
-                reports.Add(() => onDone(true));
+                reports.Add(new KeyValuePair<int, Action>(Time.frameCount, () => onDone(true)));
         }
     }
 }

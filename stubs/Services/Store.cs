@@ -2,6 +2,7 @@
 // unpaid on the next frame. Only a test's own call to PayPurchasesInTest makes it pay.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Services
@@ -9,16 +10,17 @@ namespace Services
     public static class Store
     {
         static bool paysInTest;
-        static readonly List<Action> answers = new List<Action>();
+        static readonly List<KeyValuePair<int, Action>> answers = new List<KeyValuePair<int, Action>>();
 
         static Store()
         {
             Engine.AddFrameHook(() =>
             {
-                Action[] due = answers.ToArray();
-                answers.Clear();
-                foreach (Action answer in due)
-                    answer();
+                foreach (KeyValuePair<int, Action> answer in answers.Where(a => a.Key < Time.frameCount).ToList())
+                {
+                    answers.Remove(answer);
+                    answer.Value();
+                }
             });
             Engine.AddResetHook(() =>
             {
@@ -38,7 +40,7 @@ namespace Services
         {
             bool paid = paysInTest;
             Debug.Log("Store: purchase of " + productId + (paid ? " paid" : " not paid"));
-            answers.Add(() => onResult(paid, productId, paid ? string.Empty : "Purchase not paid"));
+            answers.Add(new KeyValuePair<int, Action>(Time.frameCount, () => onResult(paid, productId, paid ? string.Empty : "Purchase not paid")));
         }
     }
 }
