@@ -360,6 +360,7 @@ public static class Scenes
             Press(button, gameOverUI);
         GameObject resetBosses = Hidden(Press("resetBossesButton", gameOverUI));
         GameObject editor = BuildCharacterEditor(canvas, controller);
+        BuildPopup("popup", canvas, typeof(Popup));
         Press("editorButton", menuUI.transform.Find("mainPageUI").gameObject, () => controller.ShowEditScreen(), () => editor.GetComponent<CharacterEditor>().OpenMe());
         GameObject miniMap = Hidden(UI("miniMap", canvas, typeof(bl_MiniMap)));
         UI("inGameMiniMapCanvasObj", canvas);
@@ -670,7 +671,6 @@ public static class Scenes
         Label("moreGamesText", pages[7], "More games are coming.");
         foreach (GameObject page in pages.Skip(1))
             page.SetActive(false);
-        BuildPopup("popup", menu, typeof(Popup));
         BuildPopup("twoButtonPopup", menu, typeof(TwoButtonPopup));
         return menu;
     }
@@ -709,7 +709,7 @@ public static class Scenes
         editor.babyItems = new GameObject[0];
         Label("priceText", Press("purchaseButton", editorObject));
         Label("currencyText", editorObject);
-        Press("doneButton", editorObject);
+        Press("doneButton", editorObject, () => editorObject.SetActive(false), editor.DonePressed, () => controller.HideEditScreen());
         Press("closeButton", editorObject, () => editorObject.SetActive(false), () => controller.HideEditScreen());
         UI("characterAnimatorParentTransform", editorObject);
         Make("characterLight", editorObject, typeof(Light));
