@@ -31,7 +31,7 @@ public static class Program
 /// </summary>
 public class Host
 {
-    public const string Commands = "click Type.Method [args] | click ButtonName [n] | drag x y | release | touch Name | leave Name | toggle Name | key Name | wait seconds | screen | load Scene | quit";
+    public const string Commands = "click Type.Method [args] | click ButtonName [n] | drag x y | release | touch Name | leave Name | toggle Name | key Name | wait seconds | screen | load Scene | remote join|leave Name | quit";
 
     int soundsShown;
     string sceneShown = string.Empty;
@@ -57,6 +57,7 @@ public class Host
             case "wait": Wait(args); break;
             case "screen": Screen(); break;
             case "load": Frame(() => SceneManager.LoadScene(Arg(args, 0))); break;
+            case "remote": Remote(args); break;
             case "quit": return false;
             default: Console.WriteLine("unknown command '" + words[0] + "'; the commands are: " + Commands); break;
         }
@@ -214,6 +215,21 @@ public class Host
         });
     }
 
+    /// <summary>A simulated remote player joins or leaves the room.</summary>
+    void Remote(string[] args)
+    {
+        string name = Arg(args, 1);
+        PhotonPlayer remote = PhotonNetwork.otherPlayers.FirstOrDefault(p => p.NickName == name);
+        if (!PhotonNetwork.inRoom)
+            Console.WriteLine("not in a room");
+        else if (Arg(args, 0) == "join")
+            Frame(() => PhotonNetwork.AddSimulatedPlayer(name));
+        else if (Arg(args, 0) == "leave" && remote != null)
+            Frame(() => PhotonNetwork.RemoveSimulatedPlayer(remote));
+        else
+            Console.WriteLine("remote takes join or leave and the name of a remote player");
+    }
+
     void Toggle(string[] args)
     {
         Toggle toggle = Named<Toggle>(Arg(args, 0)).FirstOrDefault();
@@ -265,6 +281,8 @@ public class Host
             Selectable selectable = ui as Selectable;
             if (text != null && text.text.Length > 0)
                 Console.WriteLine("  text   " + text.name + ": " + text.text.Replace("\n", " / "));
+            else if (ui is InputField)
+                Console.WriteLine("  input  " + ui.name + ": " + ((InputField)ui).text);
             else if (selectable is Button || selectable is Toggle)
                 Console.WriteLine((selectable is Button ? "  button " : "  toggle ") + selectable.name + (selectable is Toggle ? (((Toggle)selectable).isOn ? " (on)" : " (off)") : string.Empty)
                     + (selectable.interactable ? string.Empty : " (not interactable)"));

@@ -568,6 +568,8 @@ public static class Scenes
             "callButton", "gameQuitButton", "chatButton", "attackButton", "jumpButton", "menuButton", "mapButton" })
             Press(button, gameUI);
         UI("CallTutorial", gameUI.transform.Find("callButton").gameObject, typeof(TutorialCheck)).GetComponent<TutorialCheck>().shouldPauseGame = true;
+        Hidden(gameUI.transform.Find("pickUpButton").gameObject);
+        Hidden(gameUI.transform.Find("dropButton").gameObject);
         GameObject chat = Hidden(UI("chatPanel", gameUI, typeof(ChatUIPanel)));
         chat.GetComponent<ChatUIPanel>().rowPrefab = chatRowPrefab;
         Press("sendButton", chat);

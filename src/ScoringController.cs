@@ -56,6 +56,7 @@ public class ScoringController : MonoBehaviour
 
     void OnEnable()
     {
+        UpdateScores();
     }
 
     void OnDisable()
