@@ -36,8 +36,12 @@ public class CutSceneCharacter : MonoBehaviour
         Animate("Interact");
     }
 
+    /// <summary>
+    /// Starts on the next frame, so the controller can set onUpdateMessage after Init.
+    /// </summary>
     IEnumerator Act(int index)
     {
+        yield return null;
         if (walkTime > 0)
         {
             Animate("Walk");

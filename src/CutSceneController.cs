@@ -153,9 +153,10 @@ public class CutSceneController : MonoBehaviour {
         completedCharacters++;
 
         // When the count reaches the number of characters, the cutscene's last action has
-        // finished.
+        // finished, and the game scene follows the fade.
         if (completedCharacters == maxCharacters)
         {
+            FadeIn();
         }
         else
         {

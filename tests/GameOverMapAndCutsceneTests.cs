@@ -1,0 +1,230 @@
+using System.Linq;
+using CinemaDirector;
+using Services;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class GameOverTests : SceneTest
+{
+    GameOverUI GameOver()
+    {
+        Do(Menu.PlayOfflineGame);
+        Do(() => Hud.hungerSlider.DecrementSliderValue(1));
+        Engine.Run(3.1f);
+        return Game.gameOverUITransform.GetComponent<GameOverUI>();
+    }
+
+    [Fact]
+    public void RestartCountsAndStartsOfflinePlayAgainAfterTheReload()
+    {
+        GameOverUI gameOver = GameOver();
+        Assert.True(gameOver.gameObject.activeInHierarchy);
+        Assert.False(Game.resetBossesRectTransform.gameObject.activeSelf);
+        Do(() => gameOver.OnRestartPressed("restart"));
+        Engine.Run(0.5f);
+        Assert.Equal(1, KTPlayerPrefs.GetInt("RestartCount"));
+        Assert.True(Game.isGameStarted);
+        Assert.True(Hud.gameObject.activeInHierarchy);
+        Assert.Equal(1, AdNetwork.interstitialsShown);
+    }
+
+    [Fact]
+    public void MoreGamesReloadsToItsPageAndExitReloadsToTheMenuAfterAnInterstitial()
+    {
+        Do(GameOver().OnShowMoreGamesPressed);
+        Engine.Run(0.5f);
+        Assert.True(Menu.moreGamesToggle.isOn);
+        Assert.False(Game.isGameStarted);
+
+        Do(GameOver().OnExitPressed);
+        Engine.Run(0.5f);
+        Assert.Equal(1, AdNetwork.interstitialsShown);
+        Assert.True(Menu.mainPageUI.gameObject.activeInHierarchy);
+        Assert.False(Game.isGameStarted);
+    }
+
+    [Fact]
+    public void ResetBossesShowsOnlyWhenEverythingIsDefeatedAndUnlocksTheSpider()
+    {
+        foreach (Constants.EnemyType kind in new[] { Constants.EnemyType.kEnemyBoss, Constants.EnemyType.kEnemySuperBoss, Constants.EnemyType.kEnemyClan })
+            foreach (Constants.EnemyBossType boss in System.Enum.GetValues(typeof(Constants.EnemyBossType)))
+                Controller.SetEnemyDefeated(kind, boss);
+        GameOverUI gameOver = GameOver();
+        GameObject button = Game.resetBossesRectTransform.gameObject;
+        Assert.True(button.activeSelf);
+        Do(() => gameOver.OnResetBossesPressed(button));
+        Assert.False(button.activeSelf);
+        Assert.False(Controller.AreAllBossesDefeated() || Controller.AreAllSuperBossesDefeated() || Controller.AreAllEnemyClansDefeated());
+        Assert.Equal(1, KTPlayerPrefs.GetInt("BossUnlocked" + Constants.EnemyBossType.kBossSpider));
+    }
+}
+
+public class MapTests : SceneTest
+{
+    [Fact]
+    public void ThePageTogglesShowOnePageEachAndTheFullMapHasAnIconPerLiveItemAndThePlayersHeading()
+    {
+        Do(Menu.PlayOfflineGame);
+        Do(() => Game.player.transform.eulerAngles = new Vector3(0, 90, 0));
+        Do(() => Find<Mushroom>("Mushroom_1").GetComponent<bl_MiniMapItem>().DestroyItem(true));
+        Do(() => Object.Destroy(Find<Mushroom>("Mushroom_1").GetComponent<bl_MiniMapItem>()));
+        Do(Game.MapPressed);
+        Assert.True(Find<Toggle>("mapToggle").isOn);
+        Assert.Single(Menu.transform.Cast<Transform>(), p => p.name != "bottomToggleGroup" && p.gameObject.activeSelf && p.GetComponent<Popup>() == null);
+        FullScreenMap map = Object.FindObjectOfType<FullScreenMap>();
+        int items = Object.FindObjectsOfType<bl_MiniMapItem>().Length;
+        Assert.Equal(items, map.iconsParent.GetComponentsInChildren<bl_IconItem>().Length);
+        Assert.Equal(270f, map.playerIconRect.eulerAngles.z, 0);
+
+        Do(() => Find<Toggle>("mainPageUIToggle").isOn = true);
+        Assert.Empty(map.iconsParent.GetComponentsInChildren<bl_IconItem>(true));
+    }
+
+    [Fact]
+    public void APlacerAddsAndRemovesItsMapIcon()
+    {
+        Do(Menu.PlayOfflineGame);
+        Engine.Run(1.1f);
+        MiniMapItemPlacer placer = Game.surpriseObjectController.GetComponentsInChildren<MiniMapItemPlacer>(true).First(p => !p.gameObject.activeSelf);
+        Do(placer.CreateMiniMapItem);
+        Do(() => placer.gameObject.SetActive(true));
+        Engine.Step();
+        GameObject icon = placer.GetComponent<bl_MiniMapItem>().IconInstance;
+        Assert.True(icon);
+        Do(placer.DestroyMiniMapItem);
+        Assert.False(icon);
+    }
+}
+
+public class CutsceneTests : EngineTest
+{
+    public CutsceneTests()
+    {
+        Scenes.Register();
+    }
+
+    [Fact]
+    public void ACutsceneWithNoGroupForTheStoryGoesToTheGameScene()
+    {
+        Controller.cutSceneStoryNumber = 7;
+        SceneManager.LoadScene("CutScene");
+        Engine.Run(0.1f);
+        Assert.Equal("GamePlayScene", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void AStoryPlaysItsCharactersInTurnWithItsCaptionsThenFadesToTheGameScene()
+    {
+        Controller.cutSceneStoryNumber = 1;
+        SceneManager.LoadScene("CutScene");
+        Engine.Run(0.1f);
+        CutSceneController cutScene = Object.FindObjectOfType<CutSceneController>();
+        CutSceneCharacter[] characters = cutScene.characterGroups[0].characters;
+        Assert.Equal("Walk", characters[0].GetComponent<Animator>().lastTrigger);
+        Assert.Equal("Idle", characters[1].GetComponent<Animator>().lastTrigger);
+        Engine.Run(0.6f);
+        Assert.Equal("Wolf wakes in the forest.", cutScene.messageText.text);
+        Engine.Run(2f);
+        Assert.Equal("Far away, Wolf's family waits.", cutScene.messageMiddleText.text);
+        Assert.Equal("MiddleClip", cutScene.backgroundSource.clip.name);
+        Assert.Equal("Idle", characters[1].GetComponent<Animator>().lastTrigger);
+        Engine.Run(0.5f);
+        Assert.Contains("FairyAdvice", characters[1].GetComponent<Animator>().triggers);
+        Assert.Equal("Interact", characters[0].GetComponent<Animator>().lastTrigger);
+        Engine.Run(0.5f);
+        Assert.Equal("The fairy speaks to Wolf.", cutScene.messageText.text);
+        Engine.Run(1.6f);
+        Assert.True(cutScene.fadeUI.gameObject.activeSelf);
+        Engine.Run(0.6f);
+        Assert.Equal("GamePlayScene", SceneManager.GetActiveScene().name);
+        Assert.Equal(0, Controller.cutSceneStoryNumber);
+    }
+
+    [Fact]
+    public void TheDirectorPlaysTheMatchingCutscene()
+    {
+        Controller.cutSceneStoryNumber = 1;
+        SceneManager.LoadScene("DirectorCutScene");
+        Engine.Run(0.1f);
+        Assert.True(Object.FindObjectOfType<Cutscene>().isPlaying);
+        Assert.Equal("DirectorCutScene", SceneManager.GetActiveScene().name);
+    }
+}
+
+public class ComponentTests : SceneTest
+{
+    public ComponentTests()
+    {
+        Do(Menu.PlayOfflineGame);
+    }
+
+    [Fact]
+    public void FacebookCountsTheStartAndEachResumeAndTheFlyoverWaitsForTheUpArrow()
+    {
+        int started = Facebook.Unity.FB.activations;
+        Assert.True(started > 0);
+        Do(() => Object.FindObjectOfType<FBTracker>().SendMessage("OnApplicationPause", false));
+        Assert.Equal(started + 1, Facebook.Unity.FB.activations);
+
+        SWS.splineMove flyover = Object.FindObjectOfType<CameraInputDemo>().GetComponent<SWS.splineMove>();
+        Vector3 start = flyover.transform.position;
+        Engine.Run(1f);
+        Assert.Equal(start, flyover.transform.position);
+        Input.PressKey(KeyCode.UpArrow);
+        Engine.Run(1f);
+        Assert.True(flyover.tween.IsPlaying());
+        Assert.NotEqual(start, flyover.transform.position);
+    }
+
+    [Fact]
+    public void TheBlastTriggerStopsNearbyWalkersAndPushesTheirBodies()
+    {
+        Collider blast = Find<Collider>("BlastTrigger");
+        Do(() => Physics.ReportContact(Game.player.GetComponent<Collider>(), blast));
+        GameObject walker = Find<Transform>("Walker").gameObject;
+        Assert.False(walker.GetComponent<SWS.navMove>().isMoving);
+        Assert.False(walker.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled);
+        Assert.False(walker.GetComponent<Collider>().isTrigger);
+        Assert.True(walker.GetComponent<Rigidbody>().velocity.x > 0);
+    }
+
+    [Fact]
+    public void SmallWidgetsBehaveAsWritten()
+    {
+        Assert.False(Object.FindObjectOfType<BackAndForth>());
+        Text ranking = Menu.mainPageUI.GetComponentInChildren<RankingButton>(true).mainText;
+        Assert.Equal("Coming\nSoon", ranking.text);
+        Assert.Equal(0.5f, ranking.color.a);
+
+        GameObject row = new GameObject("Row", typeof(RectTransform), typeof(LayoutElement), typeof(ChatMessageRow));
+        GameObject text = new GameObject("Text", typeof(RectTransform), typeof(Text));
+        text.transform.SetParent(row.transform);
+        GameObject content = new GameObject("Content", typeof(RectTransform));
+        new GameObject("Scroll", typeof(RectTransform)).GetComponent<RectTransform>().sizeDelta = new Vector2(300, 400);
+        content.transform.SetParent(Find<RectTransform>("Scroll"));
+        row.transform.SetParent(content.transform);
+        ChatMessageRow chatRow = row.GetComponent<ChatMessageRow>();
+        chatRow.mainText = text.GetComponent<Text>();
+        chatRow.Init("Bob", "hi");
+        Assert.Equal(" Bob: <color=#c0c0c0ff>hi</color>", chatRow.mainText.text);
+        Assert.Equal(0f, chatRow.mainText.color.a);
+        Do(() => { row.SetActive(false); row.SetActive(true); });
+        Engine.Run(0.2f);
+        Assert.Equal(1f, chatRow.mainText.color.a);
+        Assert.Equal(300f, row.GetComponent<LayoutElement>().preferredWidth);
+
+        EnableDisableButton toggleButton = new GameObject("Button", typeof(EnableDisableButton), typeof(Button)).GetComponent<EnableDisableButton>();
+        toggleButton.text = new GameObject("Label", typeof(Text)).GetComponent<Text>();
+        toggleButton.images = new[] { toggleButton.gameObject.AddComponent<Image>() };
+        toggleButton.button = toggleButton.GetComponent<Button>();
+        toggleButton.disabledColor = Color.red;
+        toggleButton.Init();
+        toggleButton.Enable(false);
+        Assert.Equal(Color.red, toggleButton.images[0].color);
+        Assert.False(toggleButton.button.interactable);
+        toggleButton.Enable(true);
+        Assert.Equal(Color.white, toggleButton.text.color);
+    }
+}
