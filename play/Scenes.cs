@@ -20,6 +20,12 @@ public static class Scenes
     static List<GameObject> built = new List<GameObject>();
     static readonly Dictionary<string, Enemy> enemyPrefabs = new Dictionary<string, Enemy>();
     static GameObject mapIcon;
+    static SurpriseObject surprisePrefab;
+    static Nymph nymphPrefab;
+    static TutorialView tutorialPrefab;
+    static ChatMessageRow chatRowPrefab;
+    static bl_IconItem mapButtonPrefab;
+    static BattleButton battleButtonPrefab;
 
     public static void Register()
     {
@@ -228,6 +234,12 @@ public static class Scenes
             enemyPrefabs[name] = EnemyPrefab(name, Constants.EnemyType.kEnemySuperBoss, i, 300, false);
             Resources.Register("GiantBosses/Giant_" + (i + 1), EnemyPrefab(name, Constants.EnemyType.kEnemySuperBoss, i, 300, true).gameObject);
         }
+        surprisePrefab = SurprisePrefab();
+        nymphPrefab = NymphPrefab();
+        tutorialPrefab = TutorialViewPrefab();
+        chatRowPrefab = ChatRowPrefab();
+        mapButtonPrefab = MapButtonPrefab();
+        battleButtonPrefab = BattleButtonPrefab();
     }
 
     /// <summary>The skin's player: the network parts stay, offline play strips them.</summary>
@@ -338,23 +350,17 @@ public static class Scenes
 
     static void BuildGamePlay()
     {
-        SurpriseObject surprisePrefab = SurprisePrefab();
-        Nymph nymphPrefab = NymphPrefab();
-        TutorialView tutorialPrefab = TutorialViewPrefab();
-        ChatMessageRow chatRowPrefab = ChatRowPrefab();
-        bl_IconItem mapButtonPrefab = MapButtonPrefab();
-        BattleButton battleButtonPrefab = BattleButtonPrefab();
         built = new List<GameObject>();
 
         GameController controller = Make("GameController", null, typeof(GameController)).GetComponent<GameController>();
         Make("SoundManager", null, typeof(SoundManager));
         BuildCameraAndLights();
-        BuildWorld(nymphPrefab, surprisePrefab);
+        BuildWorld();
         GameObject canvas = UI("Canvas", null);
         GameObject defaultUI = UI("defaultUI", canvas);
         Make("UI", defaultUI, typeof(UIController), typeof(UIHandler));
-        GameObject gameUI = BuildGameUI(defaultUI, chatRowPrefab);
-        GameObject menuUI = BuildMenu(defaultUI, mapButtonPrefab, battleButtonPrefab);
+        GameObject gameUI = BuildGameUI(defaultUI);
+        GameObject menuUI = BuildMenu(defaultUI);
         GameObject gameOverUI = Hidden(UI("gameOverUI", defaultUI, typeof(GameOverUI)));
         foreach (string button in new[] { "restartButton", "moreGamesButton", "exitButton", "removeAdsButton" })
             Press(button, gameOverUI);
@@ -373,14 +379,14 @@ public static class Scenes
         Hidden(Press("refreshButton", matchPopup));
         Press("closeButton", matchPopup);
 
-        Make("TutorialController", null, typeof(TutorialController)).GetComponent<TutorialController>().tutorialData = new[]
+        TutorialController tutorials = Make("TutorialController", null, typeof(TutorialController)).GetComponent<TutorialController>();
+        tutorials.tutorialData = new[]
         {
             new TutorialData { key = "CraftTutorial", value = "Spend your points on magic spells." },
             new TutorialData { key = "BattlesTutorial", value = "Win a level with more than one star to open the next." },
             new TutorialData { key = "MapTutorial", value = "The map shows where everything is." },
             new TutorialData { key = "CallTutorial", value = "Call your family when enemies come." }
         };
-        TutorialController tutorials = built.Last().GetComponent<TutorialController>();
         tutorials.tutorialViewPrefab = tutorialPrefab;
         tutorials.mainCanvasTransform = canvas.transform;
         Make("AmbushController", null, typeof(AmbushController));
@@ -415,7 +421,7 @@ public static class Scenes
     }
 
     /// <summary>The offline world: ground, spawn points, enemies, food, water, mushrooms, tasks and the rest.</summary>
-    static void BuildWorld(Nymph nymphPrefab, SurpriseObject surprisePrefab)
+    static void BuildWorld()
     {
         GameObject terrain = Make("Terrain", null);
         terrain.tag = "Terrain";
@@ -547,7 +553,7 @@ public static class Scenes
         MapItem(go, "book");
     }
 
-    static GameObject BuildGameUI(GameObject parent, ChatMessageRow chatRowPrefab)
+    static GameObject BuildGameUI(GameObject parent)
     {
         GameObject gameUI = Hidden(UI("gameUI", parent, typeof(GameUI)));
         GameObject messages = UI("messagesPanel", gameUI, typeof(UIMessagesPanel));
@@ -598,7 +604,7 @@ public static class Scenes
         return popup;
     }
 
-    static GameObject BuildMenu(GameObject parent, bl_IconItem mapButtonPrefab, BattleButton battleButtonPrefab)
+    static GameObject BuildMenu(GameObject parent)
     {
         GameObject menu = UI("menuUI", parent, typeof(MenuUI));
         string[] pageNames = { "mainPageUI", "craftItemsUI", "getPointsUI", "battleItems", "page_map", "scores", "settings", "moreGames" };

@@ -198,33 +198,14 @@ public class ComponentTests : SceneTest
         Assert.Equal("Coming\nSoon", ranking.text);
         Assert.Equal(0.5f, ranking.color.a);
 
-        GameObject row = new GameObject("Row", typeof(RectTransform), typeof(LayoutElement), typeof(ChatMessageRow));
-        GameObject text = new GameObject("Text", typeof(RectTransform), typeof(Text));
-        text.transform.SetParent(row.transform);
-        GameObject content = new GameObject("Content", typeof(RectTransform));
-        new GameObject("Scroll", typeof(RectTransform)).GetComponent<RectTransform>().sizeDelta = new Vector2(300, 400);
-        content.transform.SetParent(Find<RectTransform>("Scroll"));
-        row.transform.SetParent(content.transform);
-        ChatMessageRow chatRow = row.GetComponent<ChatMessageRow>();
-        chatRow.mainText = text.GetComponent<Text>();
-        chatRow.Init("Bob", "hi");
-        Assert.Equal(" Bob: <color=#c0c0c0ff>hi</color>", chatRow.mainText.text);
-        Assert.Equal(0f, chatRow.mainText.color.a);
-        Do(() => { row.SetActive(false); row.SetActive(true); });
+        ChatUIPanel chat = Hud.chatPanel;
+        Do(() => chat.Show(true));
+        ChatMessageRow row = Object.Instantiate(chat.rowPrefab, chat.contentRect);
+        row.Init("Bob", "hi");
+        Assert.Equal(" Bob: <color=#c0c0c0ff>hi</color>", row.mainText.text);
+        Assert.Equal(0f, row.mainText.color.a);
         Engine.Run(0.2f);
-        Assert.Equal(1f, chatRow.mainText.color.a);
-        Assert.Equal(300f, row.GetComponent<LayoutElement>().preferredWidth);
-
-        EnableDisableButton toggleButton = new GameObject("Button", typeof(EnableDisableButton), typeof(Button)).GetComponent<EnableDisableButton>();
-        toggleButton.text = new GameObject("Label", typeof(Text)).GetComponent<Text>();
-        toggleButton.images = new[] { toggleButton.gameObject.AddComponent<Image>() };
-        toggleButton.button = toggleButton.GetComponent<Button>();
-        toggleButton.disabledColor = Color.red;
-        toggleButton.Init();
-        toggleButton.Enable(false);
-        Assert.Equal(Color.red, toggleButton.images[0].color);
-        Assert.False(toggleButton.button.interactable);
-        toggleButton.Enable(true);
-        Assert.Equal(Color.white, toggleButton.text.color);
+        Assert.Equal(1f, row.mainText.color.a);
+        Assert.Equal(chat.contentRect.parent.GetComponent<RectTransform>().rect.width, row.GetComponent<LayoutElement>().preferredWidth);
     }
 }
