@@ -86,7 +86,6 @@ public class SentRpc
 public static class PhotonNetwork
 {
     static readonly List<Room> rooms = new List<Room>();
-    static readonly List<KeyValuePair<int, Action>> callbacks = new List<KeyValuePair<int, Action>>();
     static int nextActorId, nextViewId;
 
     public static readonly ServerSettings PhotonServerSettings = new ServerSettings();
@@ -108,7 +107,6 @@ public static class PhotonNetwork
 
     static PhotonNetwork()
     {
-        Engine.AddFrameHook(DispatchCallbacks);
         Engine.AddResetHook(Disconnect);
         Disconnect();
     }
@@ -116,7 +114,6 @@ public static class PhotonNetwork
     static void Disconnect()
     {
         rooms.Clear();
-        callbacks.Clear();
         sentRpcs.Clear();
         connected = connecting = insideLobby = false;
         room = null;
@@ -127,16 +124,7 @@ public static class PhotonNetwork
 
     #region Callbacks
 
-    static void Later(Action action) { callbacks.Add(new KeyValuePair<int, Action>(Time.frameCount, action)); }
-
-    static void DispatchCallbacks()
-    {
-        foreach (KeyValuePair<int, Action> callback in callbacks.Where(c => c.Key < Time.frameCount).ToList())
-        {
-            callbacks.Remove(callback);
-            callback.Value();
-        }
-    }
+    static void Later(Action action) { Engine.NextFrame(action); }
 
     static void Notify(Action<Photon.PunBehaviour> callback)
     {

@@ -1,8 +1,6 @@
 // Stand-in for the app store's billing service: it offers no prices and answers every purchase
 // unpaid on the next frame. Only a test's own call to PayPurchasesInTest makes it pay.
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 namespace Services
@@ -10,24 +8,8 @@ namespace Services
     public static class Store
     {
         static bool paysInTest;
-        static readonly List<KeyValuePair<int, Action>> answers = new List<KeyValuePair<int, Action>>();
 
-        static Store()
-        {
-            Engine.AddFrameHook(() =>
-            {
-                foreach (KeyValuePair<int, Action> answer in answers.Where(a => a.Key < Time.frameCount).ToList())
-                {
-                    answers.Remove(answer);
-                    answer.Value();
-                }
-            });
-            Engine.AddResetHook(() =>
-            {
-                paysInTest = false;
-                answers.Clear();
-            });
-        }
+        static Store() { Engine.AddResetHook(() => paysInTest = false); }
 
         /// <summary>For tests only: purchases are answered paid until the engine is reset.</summary>
         public static void PayPurchasesInTest() { paysInTest = true; }
@@ -40,7 +22,7 @@ namespace Services
         {
             bool paid = paysInTest;
             Debug.Log("Store: purchase of " + productId + (paid ? " paid" : " not paid"));
-            answers.Add(new KeyValuePair<int, Action>(Time.frameCount, () => onResult(paid, productId, paid ? string.Empty : "Purchase not paid")));
+            Engine.NextFrame(() => onResult(paid, productId, paid ? string.Empty : "Purchase not paid"));
         }
     }
 }

@@ -23,6 +23,7 @@ namespace UnityEngine
         static readonly List<Action> frameHooks = new List<Action>();
         static readonly List<Action> resetHooks = new List<Action>();
         static readonly List<Action> inputActions = new List<Action>();
+        static readonly List<KeyValuePair<int, Action>> nextFrame = new List<KeyValuePair<int, Action>>();
         static bool building;
         static string pendingScene;
         internal static string activeScene = string.Empty;
@@ -93,6 +94,18 @@ namespace UnityEngine
             RunCoroutines();
             foreach (Action hook in frameHooks.ToList())
                 hook();
+            foreach (KeyValuePair<int, Action> answer in nextFrame.Where(a => a.Key < Time.frameCount).ToList())
+            {
+                nextFrame.Remove(answer);
+                try
+                {
+                    answer.Value();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
             RunMessage(behaviours, "LateUpdate");
             RunMessage(behaviours, "OnGUI");
             Renderer.UpdateVisibility();
@@ -121,6 +134,7 @@ namespace UnityEngine
             invokes.Clear();
             pendingDestroys.Clear();
             inputActions.Clear();
+            nextFrame.Clear();
             sceneBuilders.Clear();
             pendingScene = null;
             activeScene = string.Empty;
@@ -140,6 +154,9 @@ namespace UnityEngine
         public static void AddFrameHook(Action hook) { frameHooks.Add(hook); }
 
         public static void AddResetHook(Action hook) { resetHooks.Add(hook); }
+
+        /// <summary>For the other stand-ins: runs the action on the next frame, where a service's answer comes.</summary>
+        public static void NextFrame(Action action) { nextFrame.Add(new KeyValuePair<int, Action>(Time.frameCount, action)); }
 
         #endregion
 
