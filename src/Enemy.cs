@@ -80,10 +80,15 @@ public class Enemy : MonoBehaviour
     }
 
     /// <summary>
-    /// Hits land on the client whose player is the target; the decisions are the owner's.
+    /// Hits land on the client whose player is the target; the decisions are the owner's. A
+    /// paused game holds the enemy still.
     /// </summary>
     void Update()
     {
+        if (Time.deltaTime == 0)
+        {
+            return;
+        }
         GameController controller = GameController.SharedController();
         KTPlayer localPlayer = controller ? controller.player : null;
         if (State == Constants.EnemyState.kEnemyAttacking && target && target == localPlayer)
