@@ -41,10 +41,10 @@ public static class Scenes
     /// <summary>An object under parent with the given components; its scripts wake when the scene is done.</summary>
     static GameObject Make(string name, GameObject parent, params Type[] components)
     {
-        GameObject go = new GameObject(name, components.Where(t => t == typeof(RectTransform)).ToArray());
+        GameObject go = new GameObject(name);
         if (parent != null)
             go.transform.SetParent(parent.transform, false);
-        foreach (Type type in components.Where(t => t != typeof(RectTransform)))
+        foreach (Type type in components)
             go.AddComponent(type);
         built.Add(go);
         return go;
@@ -249,32 +249,45 @@ public static class Scenes
         player.tag = "Player";
         player.GetComponent<CapsuleCollider>().center = new Vector3(0, 1, 0);
         Make("Model", player, typeof(Animator));
-        SkinnedMeshRenderer body = Make("Body", player, typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
-        body.sharedMaterials = new[] { new Material((Shader)null) { name = "Skin" }, new Material((Shader)null) { name = "Tatoo" } };
+        Body(player);
         player.GetComponent<NetworkHealth>().energyBar = Make("HealthBar", player, typeof(EnergyBar), typeof(FilledRendererUGUI)).GetComponent<EnergyBar>();
         Wire(built);
         return player;
     }
 
+    /// <summary>A model's body: a skin material and a tattoo material.</summary>
+    static SkinnedMeshRenderer Body(GameObject model)
+    {
+        SkinnedMeshRenderer body = Make("Body", model, typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
+        body.sharedMaterials = new[] { new Material((Shader)null) { name = "Skin" }, new Material((Shader)null) { name = "Tatoo" } };
+        return body;
+    }
+
     static GameObject EditorCharacterPrefab()
     {
         GameObject model = Prefab("EditorCharacter", typeof(Animator), typeof(ChildRenderersSelection));
-        SkinnedMeshRenderer body = Make("Body", model, typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
-        body.sharedMaterials = new[] { new Material((Shader)null) { name = "Skin" }, new Material((Shader)null) { name = "Tatoo" } };
-        model.GetComponent<ChildRenderersSelection>().childRenderers = new[] { body };
+        model.GetComponent<ChildRenderersSelection>().childRenderers = new[] { Body(model) };
         return model;
+    }
+
+    /// <summary>Makes the object an enemy of that kind, with its collider, eating place and animator.</summary>
+    static Enemy Fighter(GameObject go, Constants.EnemyType type, int boss, int health, int reward)
+    {
+        Enemy enemy = go.AddComponent<Enemy>();
+        enemy.enemyType = type;
+        enemy.bossType = (Constants.EnemyBossType)boss;
+        enemy.health = health;
+        enemy.rewardValue = reward;
+        Box<BoxCollider>(go, new Vector3(2, 2, 2), false).center = new Vector3(0, 1, 0);
+        go.AddComponent<EnemyEatTransform>();
+        go.AddComponent<Animator>();
+        return enemy;
     }
 
     static Enemy EnemyPrefab(string name, Constants.EnemyType type, int boss, int health, bool networked)
     {
-        GameObject go = Prefab(name, typeof(Enemy), typeof(BoxCollider), typeof(EnemyEatTransform), typeof(Animator));
-        Enemy enemy = go.GetComponent<Enemy>();
-        enemy.enemyType = type;
-        enemy.bossType = (Constants.EnemyBossType)boss;
-        enemy.health = health;
-        enemy.rewardValue = health * 4;
-        go.GetComponent<BoxCollider>().size = new Vector3(2, 2, 2);
-        go.GetComponent<BoxCollider>().center = new Vector3(0, 1, 0);
+        GameObject go = Prefab(name);
+        Enemy enemy = Fighter(go, type, boss, health, health * 4);
         if (networked)
         {
             go.AddComponent<PhotonView>();
@@ -290,13 +303,20 @@ public static class Scenes
         return go.GetComponent<Nymph>();
     }
 
+    /// <summary>Makes the object a surprise: a trigger box with its map icon placer.</summary>
+    static SurpriseObject Surprise(GameObject go)
+    {
+        SurpriseObject surprise = go.AddComponent<SurpriseObject>();
+        Box<BoxCollider>(go, Vector3.one, true);
+        go.AddComponent<MiniMapItemPlacer>().miniMapGraphicPrefab = mapIcon;
+        return surprise;
+    }
+
     static SurpriseObject SurprisePrefab()
     {
-        GameObject go = Prefab("SurpriseObject", typeof(SurpriseObject), typeof(MiniMapItemPlacer));
-        Box<BoxCollider>(go, Vector3.one, true);
-        go.GetComponent<MiniMapItemPlacer>().miniMapGraphicPrefab = mapIcon;
+        SurpriseObject surprise = Surprise(Prefab("SurpriseObject"));
         Wire(built);
-        return go.GetComponent<SurpriseObject>();
+        return surprise;
     }
 
     static TutorialView TutorialViewPrefab()
@@ -439,9 +459,7 @@ public static class Scenes
         GameObject surprises = Make("SurpriseObjectController", null, typeof(SurpriseObjectController));
         for (int i = 0; i < 8; i++)
         {
-            GameObject slot = Hidden(At(Make("Surprise_" + (i + 1), surprises, typeof(SurpriseObject), typeof(MiniMapItemPlacer), typeof(ParticleSystem)), 15 * i - 50, 60));
-            Box<BoxCollider>(slot, Vector3.one, true);
-            slot.GetComponent<MiniMapItemPlacer>().miniMapGraphicPrefab = mapIcon;
+            Surprise(Hidden(At(Make("Surprise_" + (i + 1), surprises, typeof(ParticleSystem)), 15 * i - 50, 60)));
         }
         SurpriseObjectController surpriseController = surprises.GetComponent<SurpriseObjectController>();
         surpriseController.surpriseObjPrefab = surprisePrefab;
@@ -489,13 +507,8 @@ public static class Scenes
         {
             foreach (Constants.EnemyType kind in new[] { Constants.EnemyType.kEnemyBoss, Constants.EnemyType.kEnemyClan })
             {
-                GameObject boss = At(Make((Constants.EnemyBossType)i + (kind == Constants.EnemyType.kEnemyBoss ? "Boss" : "Clan"), giants, typeof(Enemy), typeof(EnemyEatTransform), typeof(Animator)), 150 * i - 150, kind == Constants.EnemyType.kEnemyBoss ? 200 : -200);
-                Box<BoxCollider>(boss, new Vector3(2, 2, 2), false);
-                Enemy enemy = boss.GetComponent<Enemy>();
-                enemy.enemyType = kind;
-                enemy.bossType = (Constants.EnemyBossType)i;
-                enemy.health = 200;
-                enemy.rewardValue = 2000;
+                GameObject boss = At(Make((Constants.EnemyBossType)i + (kind == Constants.EnemyType.kEnemyBoss ? "Boss" : "Clan"), giants), 150 * i - 150, kind == Constants.EnemyType.kEnemyBoss ? 200 : -200);
+                Fighter(boss, kind, i, 200, 2000);
             }
         }
 

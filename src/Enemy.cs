@@ -53,7 +53,12 @@ public class Enemy : MonoBehaviour
     /// </summary>
     public static float Distance(Transform a, Transform b)
     {
-        Vector3 offset = a.position - b.position;
+        return Distance(a.position, b.position);
+    }
+
+    public static float Distance(Vector3 a, Vector3 b)
+    {
+        Vector3 offset = a - b;
         offset.y = 0;
         return offset.magnitude;
     }

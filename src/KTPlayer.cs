@@ -537,9 +537,7 @@ public class KTPlayer : MonoBehaviour
     {
         foreach (Enemy enemy in FindObjectsOfType<Enemy>())
         {
-            Vector3 offset = enemy.transform.position - center;
-            offset.y = 0;
-            if (offset.magnitude <= radius)
+            if (Enemy.Distance(enemy.transform.position, center) <= radius)
             {
                 enemy.TakeHit(damage, this);
             }

@@ -80,9 +80,11 @@ public class MenuUI : BaseUIPanel
         PlayButtonClickSound();
     }
 
+    /// <summary>
+    /// Nothing to do here: GameController.MenuPressed shows the menu next, and OnEnable refreshes it.
+    /// </summary>
     public void OnGameMenuPressed()
     {
-        UpdateUI();
     }
 
     /// <summary>

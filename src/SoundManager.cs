@@ -43,6 +43,17 @@ public class SoundManager : MonoBehaviour
         return source;
     }
 
+    /// <summary>
+    /// Starts the looping source over with the clip at that volume.
+    /// </summary>
+    void PlayLoop(AudioSource source, AudioClip clip, float volume)
+    {
+        source.Stop();
+        source.clip = clip;
+        source.volume = volume;
+        source.Play();
+    }
+
     void PlayEffect(AudioClip clip)
     {
         if (clip != null)
@@ -55,10 +66,7 @@ public class SoundManager : MonoBehaviour
 
     public void PlayGameBackgroundSound()
     {
-        musicSource.Stop();
-        musicSource.clip = gameBackgroundClip;
-        musicSource.volume = Controller.GetMusicValue();
-        musicSource.Play();
+        PlayLoop(musicSource, gameBackgroundClip, Controller.GetMusicValue());
     }
 
     public void StopBackgroundMusic()
@@ -115,9 +123,7 @@ public class SoundManager : MonoBehaviour
     /// </summary>
     public void PlayDrinkSound()
     {
-        drinkSource.clip = drinkClip;
-        drinkSource.volume = Controller.GetSFXValue();
-        drinkSource.Play();
+        PlayLoop(drinkSource, drinkClip, Controller.GetSFXValue());
     }
 
     public void StopDrinkSound()

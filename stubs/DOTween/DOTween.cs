@@ -11,25 +11,18 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad }
-
-    public enum LoopType { Restart, Yoyo }
+    public enum Ease { Linear, OutQuad }
 
     public abstract class Tween
     {
         internal object target;
         internal float duration, delay, elapsed, delayElapsed;
         internal int loops = 1, completedLoops;
-        internal LoopType loopType;
         internal Ease ease = Ease.OutQuad;
         internal bool isUnscaled, isPaused, isComplete, isKilled, isSequenced;
         internal TweenCallback onComplete;
 
-        public bool IsActive() { return !isKilled; }
-
         public bool IsPlaying() { return !isKilled && !isPaused && !isComplete; }
-
-        public bool IsComplete() { return isComplete; }
 
         public void Kill(bool complete = false)
         {
@@ -60,18 +53,10 @@ namespace DG.Tweening
             }
         }
 
+        /// <summary>DOTween's default ease is OutQuad.</summary>
         internal float Eased(float t)
         {
-            switch (ease)
-            {
-                case Ease.Linear: return t;
-                case Ease.InSine: return 1 - (float)Math.Cos(t * Math.PI / 2);
-                case Ease.OutSine: return (float)Math.Sin(t * Math.PI / 2);
-                case Ease.InOutSine: return -((float)Math.Cos(Math.PI * t) - 1) / 2;
-                case Ease.InQuad: return t * t;
-                case Ease.InOutQuad: return t < 0.5f ? 2 * t * t : 1 - (float)Math.Pow(-2 * t + 2, 2) / 2;
-                default: return 1 - (1 - t) * (1 - t);
-            }
+            return ease == Ease.Linear ? t : 1 - (1 - t) * (1 - t);
         }
 
         /// <summary>One frame of this root tween: delay, then elapsed time, loops and completion.</summary>
@@ -112,8 +97,6 @@ namespace DG.Tweening
         float LoopPosition(float time)
         {
             float t = duration <= 0 ? 1 : Mathf.Clamp01(time / duration);
-            if (loopType == LoopType.Yoyo && completedLoops % 2 == 1)
-                t = 1 - t;
             return Eased(t) * duration;
         }
     }
@@ -198,8 +181,6 @@ namespace DG.Tweening
             return matching.Count;
         }
 
-        public static void KillAll() { tweens.ForEach(t => t.Kill()); }
-
         internal static T Add<T>(T tween) where T : Tween
         {
             tweens.Add(tween);
@@ -226,12 +207,7 @@ namespace DG.Tweening
     {
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
 
-        public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween
-        {
-            t.loops = loops;
-            t.loopType = loopType;
-            return t;
-        }
+        public static T SetLoops<T>(this T t, int loops) where T : Tween { t.loops = loops; return t; }
 
         public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
 
@@ -239,8 +215,6 @@ namespace DG.Tweening
         public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { t.isUnscaled = isIndependentUpdate; return t; }
 
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
-
-        public static T SetTarget<T>(this T t, object target) where T : Tween { t.target = target; return t; }
     }
 
     public static class ShortcutExtensions
@@ -271,12 +245,6 @@ namespace DG.Tweening
                 Vector2 v = from + (endValue - from) * p;
                 rect.anchoredPosition = snapping ? new Vector2(Mathf.RoundToInt(v.x), Mathf.RoundToInt(v.y)) : v;
             });
-        }
-
-        public static Tweener DOMove(this Transform transform, Vector3 endValue, float duration, bool snapping = false)
-        {
-            Vector3 from = Vector3.zero;
-            return DOTween.To(transform, duration, () => from = transform.position, p => transform.position = from + (endValue - from) * p);
         }
 
         /// <summary>Shakes the scale around where it was, weaker as it goes, and ends back there.</summary>

@@ -30,7 +30,6 @@ public class RoomOptions
     public byte MaxPlayers;
     public bool PublishUserId;
     public bool IsOpen = true;
-    public bool IsVisible = true;
 }
 
 public class TypedLobby
@@ -45,7 +44,6 @@ public class Room
     public string Name { get; internal set; }
     public byte MaxPlayers { get; set; }
     public bool IsOpen { get; set; }
-    public bool IsVisible { get; set; }
     public int PlayerCount { get { return players.Count; } }
 }
 
@@ -58,7 +56,6 @@ public struct PhotonMessageInfo
 {
     public PhotonPlayer sender;
     public PhotonView photonView;
-    public double timestamp;
 }
 
 public class PhotonStream
@@ -68,7 +65,6 @@ public class PhotonStream
     public PhotonStream(bool write) { isWriting = write; }
 
     public bool isWriting { get; private set; }
-    public bool isReading { get { return !isWriting; } }
 
     public void SendNext(object obj) { data.Enqueue(obj); }
     public object ReceiveNext() { return data.Dequeue(); }
@@ -124,21 +120,19 @@ public static class PhotonNetwork
 
     #region Callbacks
 
-    static void Later(Action action) { Engine.NextFrame(action); }
+    /// <summary>Connected and outside a room, the server answers on the next frame.</summary>
+    static bool Request(Action answer)
+    {
+        if (!connectedAndReady || room != null)
+            return false;
+        Engine.NextFrame(answer);
+        return true;
+    }
 
     static void Notify(Action<Photon.PunBehaviour> callback)
     {
         foreach (Photon.PunBehaviour behaviour in UnityEngine.Object.FindObjectsOfType<Photon.PunBehaviour>())
-        {
-            try
-            {
-                callback(behaviour);
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
-            }
-        }
+            Engine.Try(() => callback(behaviour));
     }
 
     #endregion
@@ -150,7 +144,7 @@ public static class PhotonNetwork
         if (connected || connecting)
             return false;
         connecting = true;
-        Later(() =>
+        Engine.NextFrame(() =>
         {
             connecting = false;
             connected = true;
@@ -161,22 +155,17 @@ public static class PhotonNetwork
 
     public static bool JoinLobby()
     {
-        if (!connectedAndReady || room != null)
-            return false;
-        Later(() =>
+        return Request(() =>
         {
             insideLobby = true;
             Notify(b => b.OnJoinedLobby());
         });
-        return true;
     }
 
     /// <summary>Joins an open room with space; with none, the join fails on the next frame.</summary>
     public static bool JoinRandomRoom()
     {
-        if (!connectedAndReady || room != null)
-            return false;
-        Later(() =>
+        return Request(() =>
         {
             Room open = rooms.FirstOrDefault(r => r.IsOpen && r.PlayerCount < r.MaxPlayers);
             if (open == null)
@@ -184,27 +173,22 @@ public static class PhotonNetwork
             else
                 Enter(open);
         });
-        return true;
     }
 
     public static bool CreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
     {
-        if (!connectedAndReady || room != null)
-            return false;
-        Later(() =>
+        return Request(() =>
         {
             Room created = new Room
             {
                 Name = roomName ?? Guid.NewGuid().ToString("N"),
                 MaxPlayers = roomOptions.MaxPlayers == 0 ? byte.MaxValue : roomOptions.MaxPlayers,
-                IsOpen = roomOptions.IsOpen,
-                IsVisible = roomOptions.IsVisible
+                IsOpen = roomOptions.IsOpen
             };
             rooms.Add(created);
             Notify(b => b.OnCreatedRoom());
             Enter(created);
         });
-        return true;
     }
 
     static void Enter(Room joined)
@@ -227,7 +211,7 @@ public static class PhotonNetwork
             rooms.Remove(left);
         room = null;
         player.ID = -1;
-        Later(() => Notify(b => b.OnLeftRoom()));
+        Engine.NextFrame(() => Notify(b => b.OnLeftRoom()));
         return true;
     }
 
@@ -242,7 +226,7 @@ public static class PhotonNetwork
             return null;
         PhotonPlayer remote = new PhotonPlayer { ID = nextActorId++, NickName = nickName, UserId = Guid.NewGuid().ToString("N") };
         room.players.Add(remote);
-        Later(() => Notify(b => b.OnPhotonPlayerConnected(remote)));
+        Engine.NextFrame(() => Notify(b => b.OnPhotonPlayerConnected(remote)));
         return remote;
     }
 
@@ -251,7 +235,7 @@ public static class PhotonNetwork
     {
         if (room == null || remote == null || remote.IsLocal || !room.players.Remove(remote))
             return;
-        Later(() => Notify(b => b.OnPhotonPlayerDisconnected(remote)));
+        Engine.NextFrame(() => Notify(b => b.OnPhotonPlayerDisconnected(remote)));
     }
 
     #endregion

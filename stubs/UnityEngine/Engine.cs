@@ -43,13 +43,10 @@ namespace UnityEngine
         /// <summary>Makes a prefab: an asset that only its Instantiate'd copies bring to life.</summary>
         public static GameObject CreatePrefab(string name, params Type[] components)
         {
-            GameObject go = new GameObject(name, components.Where(t => t == typeof(RectTransform)).ToArray());
+            GameObject go = new GameObject(name);
             go.isAsset = true;
             foreach (Type type in components)
-            {
-                if (type != typeof(RectTransform))
-                    go.AddComponent(type);
-            }
+                go.AddComponent(type);
             return go;
         }
 
@@ -79,14 +76,7 @@ namespace UnityEngine
             foreach (Action input in inputActions.ToList())
             {
                 inputActions.Remove(input);
-                try
-                {
-                    input();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                }
+                Try(input);
             }
             Physics.RunContacts();
             RunMessage(behaviours, "Update");
@@ -97,14 +87,7 @@ namespace UnityEngine
             foreach (KeyValuePair<int, Action> answer in nextFrame.Where(a => a.Key < Time.frameCount).ToList())
             {
                 nextFrame.Remove(answer);
-                try
-                {
-                    answer.Value();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                }
+                Try(answer.Value);
             }
             RunMessage(behaviours, "LateUpdate");
             RunMessage(behaviours, "OnGUI");
@@ -150,7 +133,7 @@ namespace UnityEngine
                 hook();
         }
 
-        /// <summary>For the other stand-ins: work to do every frame (tweens, network callbacks).</summary>
+        /// <summary>For the other stand-ins: work to do every frame (tweens).</summary>
         public static void AddFrameHook(Action hook) { frameHooks.Add(hook); }
 
         public static void AddResetHook(Action hook) { resetHooks.Add(hook); }
@@ -261,6 +244,19 @@ namespace UnityEngine
                 Call(mb, "OnDisable");
             }
             StopCoroutines(mb, co => true);
+        }
+
+        /// <summary>Runs the action; an exception is logged and the frame goes on, as in Unity.</summary>
+        internal static void Try(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
         }
 
         /// <summary>Calls a script's method by name, whatever its access; an exception is logged, as Unity does.</summary>
@@ -428,7 +424,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            Coroutine c = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+            Coroutine c = new Coroutine { owner = owner, methodName = methodName };
             c.stack.Push(routine);
             coroutines.Add(c);
             Advance(c);
@@ -524,11 +520,6 @@ namespace UnityEngine
         internal static void CancelInvokes(MonoBehaviour owner, string methodName)
         {
             invokes.RemoveAll(i => i.owner == (object)owner && (methodName == null || i.methodName == methodName));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-        {
-            return invokes.Any(i => i.owner == (object)owner && i.methodName == methodName);
         }
 
         static void RunInvokes()

@@ -24,14 +24,13 @@ namespace UnityEngine
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
-            bool isRect = components.Contains(typeof(RectTransform));
-            ownTransform = isRect ? new RectTransform() : new Transform();
+            ownTransform = new Transform();
             ownTransform.attachedTo = this;
             this.components.Add(ownTransform);
             Engine.Register(this);
             foreach (Type type in components)
             {
-                if (!typeof(Transform).IsAssignableFrom(type))
+                if (type != typeof(Transform))
                     AddComponent(type);
             }
         }
@@ -157,15 +156,5 @@ namespace UnityEngine
         }
 
         #endregion
-
-        public static GameObject Find(string name)
-        {
-            return Engine.SceneObjects().FirstOrDefault(go => go.name == name && go.activeInHierarchy);
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return Engine.SceneObjects().FirstOrDefault(go => go.tag == tag && go.activeInHierarchy);
-        }
     }
 }

@@ -18,8 +18,6 @@ namespace UnityEngine
 
         public virtual string name { get { return objectName; } set { objectName = value; } }
 
-        public int GetInstanceID() { return instanceId; }
-
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         #region Unity's null rule
@@ -55,12 +53,6 @@ namespace UnityEngine
             if (IsNull(obj))
                 return;
             Engine.ScheduleDestroy(obj, t);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            if (!IsNull(obj))
-                Engine.DestroyNow(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -109,7 +101,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
         {
-            T copy = (T)Clone(original, null);
+            T copy = (T)Clone(original);
             Transform t = TransformOf(copy);
             if (t != null)
                 t.SetParent(parent, worldPositionStays);
@@ -124,7 +116,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
-            T copy = (T)Clone(original, null);
+            T copy = (T)Clone(original);
             Transform t = TransformOf(copy);
             if (t != null)
             {
@@ -138,7 +130,7 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            Object copy = Clone(original, null);
+            Object copy = Clone(original);
             Engine.ActivateNew(GameObjectOf(copy));
             return copy;
         }
@@ -153,7 +145,7 @@ namespace UnityEngine
         /// their serialized fields (public or [SerializeField]), the stand-in's own components all
         /// their state; delegates are not copied, as Unity does not serialize them.
         /// </summary>
-        internal static Object Clone(Object original, Transform parent)
+        static Object Clone(Object original)
         {
             if (IsNull(original))
                 throw new ArgumentException("The Object you want to instantiate is null.");
@@ -273,24 +265,6 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)]
     public class HideInInspector : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TooltipAttribute : Attribute
-    {
-        public TooltipAttribute(string tooltip) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class HeaderAttribute : Attribute
-    {
-        public HeaderAttribute(string header) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class RangeAttribute : Attribute
-    {
-        public RangeAttribute(float min, float max) { }
-    }
 
     /// <summary>AddComponent adds the required types first, as Unity does.</summary>
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

@@ -65,14 +65,12 @@ namespace UnityEngine
         public Vector3 velocity;
         public Vector3 angularVelocity;
         public RigidbodyConstraints constraints;
-        bool sleeping;
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             if (isKinematic)
                 return;
             velocity += mode == ForceMode.VelocityChange || mode == ForceMode.Acceleration ? force : force / mass;
-            sleeping = false;
         }
 
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
@@ -92,10 +90,7 @@ namespace UnityEngine
             AddForce(direction * force * (1 - distance / Math.Max(radius, 0.0001f)), ForceMode.Impulse);
         }
 
-        public void MovePosition(Vector3 position) { transform.position = position; }
-        public void Sleep() { sleeping = true; velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-        public void WakeUp() { sleeping = false; }
-        public bool IsSleeping() { return sleeping; }
+        public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
     }
 
     public struct RaycastHit
@@ -140,12 +135,6 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = -1)
         {
             return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity)
-        {
-            RaycastHit hit;
-            return Raycast(origin, direction, out hit, maxDistance);
         }
 
         /// <summary>The nearest collider the ray enters; one the ray starts inside is not hit, as in Unity.</summary>

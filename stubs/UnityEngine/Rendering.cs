@@ -7,10 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class Shader : Object
-    {
-        public static Shader Find(string name) { return new Shader { name = name }; }
-    }
+    public class Shader : Object { }
 
     public class Texture : Object
     {
@@ -28,9 +25,6 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture;
-        public Rect rect;
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect }; }
     }
 
     public class Material : Object
@@ -63,14 +57,6 @@ namespace UnityEngine
         public Material[] sharedMaterials = new Material[0];
         [NonSerialized] bool instanced;
         [NonSerialized] bool visible;
-
-        public bool isVisible { get { return visible; } }
-
-        public Material sharedMaterial
-        {
-            get { return sharedMaterials.Length > 0 ? sharedMaterials[0] : null; }
-            set { if (sharedMaterials.Length == 0) sharedMaterials = new Material[1]; sharedMaterials[0] = value; }
-        }
 
         /// <summary>As in Unity, the first access gives this renderer its own copies of its materials.</summary>
         public Material[] materials
@@ -140,12 +126,6 @@ namespace UnityEngine
             return new Vector3((p.x - c.x) / (2 * orthographicSize * aspect) + 0.5f, (p.z - c.z) / (2 * orthographicSize) + 0.5f, c.y - p.y);
         }
 
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            Vector3 v = WorldToViewportPoint(p);
-            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
-        }
-
         internal bool Sees(Vector3 p)
         {
             Vector3 v = WorldToViewportPoint(p);
@@ -164,18 +144,10 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public readonly List<string> triggers = new List<string>();
-        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        public float speed = 1;
 
         public string lastTrigger { get { return triggers.LastOrDefault(); } }
 
         public void SetTrigger(string name) { triggers.Add(name); }
-        public void ResetTrigger(string name) { }
-        public void SetBool(string name, bool value) { parameters[name] = value; }
-        public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && (bool)v; }
-        public void SetFloat(string name, float value) { parameters[name] = value; }
-        public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) ? (float)v : 0; }
-        public void Play(string stateName) { triggers.Add(stateName); }
     }
 
     public class AudioClip : Object
@@ -194,7 +166,6 @@ namespace UnityEngine
         public float volume = 1;
         public bool loop;
         public bool playOnAwake = true;
-        public bool mute;
         public AudioRolloffMode rolloffMode;
         public bool isPlaying { get; private set; }
         public AudioClip lastPlayed { get; private set; }
@@ -206,8 +177,6 @@ namespace UnityEngine
         }
 
         public void Stop() { isPlaying = false; }
-
-        public void Pause() { isPlaying = false; }
 
         public void PlayOneShot(AudioClip oneShot) { Record(oneShot); }
 

@@ -14,9 +14,7 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time; } }
         public static int frameCount { get; private set; }
-        public static float fixedDeltaTime = 0.02f;
 
         /// <summary>0 freezes game time: scaled timers, Invoke and WaitForSeconds stop.</summary>
         public static float timeScale = 1;
@@ -38,7 +36,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None, Escape, UpArrow, DownArrow, LeftArrow, RightArrow, Space, Return }
+    public enum KeyCode { None, Escape, UpArrow }
 
     public static class Input
     {
@@ -56,8 +54,6 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) { return Time.frameCount == pressedFrame && keysDown.Contains(key); }
 
-        public static bool GetKey(KeyCode key) { return GetKeyDown(key); }
-
         internal static void Clear()
         {
             keysDown.Clear();
@@ -65,14 +61,12 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { OSXEditor, WindowsEditor, LinuxEditor, IPhonePlayer, Android }
+    public enum RuntimePlatform { LinuxEditor, IPhonePlayer, Android }
 
     public static class Application
     {
         /// <summary>The game runs as in the editor, where the mobile build's ad and share callbacks do not come.</summary>
         public static RuntimePlatform platform = RuntimePlatform.LinuxEditor;
-        public static bool isEditor { get { return true; } }
-        public static bool isPlaying { get { return true; } }
         public static bool quitRequested { get; internal set; }
 
         /// <summary>Sends OnApplicationQuit, then the host ends after the frame.</summary>
@@ -84,8 +78,6 @@ namespace UnityEngine
             foreach (GameObject go in Engine.SceneObjects())
                 go.SendMessage("OnApplicationQuit");
         }
-
-        public static void OpenURL(string url) { Debug.Log("Open URL " + url); }
     }
 
     public static class Screen
@@ -137,12 +129,9 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value) { values[key] = value; }
         public static int GetInt(string key, int defaultValue = 0) { object v; return values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
-        public static void SetFloat(string key, float value) { values[key] = value; }
         public static float GetFloat(string key, float defaultValue = 0) { object v; return values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
         public static void SetString(string key, string value) { values[key] = value; }
         public static string GetString(string key, string defaultValue = "") { object v; return values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
-        public static void DeleteKey(string key) { values.Remove(key); }
         public static void DeleteAll() { values.Clear(); }
         public static void Save() { }
     }

@@ -118,24 +118,13 @@ namespace UnityEngine.UI
         public bool AnyTogglesOn() { return toggles.Any(t => t.isOn); }
 
         public IEnumerable<Toggle> ActiveToggles() { return toggles.Where(t => t.isOn); }
-
-        public void SetAllTogglesOff()
-        {
-            bool oldAllowSwitchOff = allowSwitchOff;
-            allowSwitchOff = true;
-            foreach (Toggle toggle in toggles.ToList())
-                toggle.isOn = false;
-            allowSwitchOff = oldAllowSwitchOff;
-        }
     }
 
     public class InputField : Selectable
     {
         public class OnChangeEvent : UnityEvent<string> { }
-        public class SubmitEvent : UnityEvent<string> { }
 
         public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public SubmitEvent onEndEdit = new SubmitEvent();
         [SerializeField] string m_Text = string.Empty;
 
         /// <summary>A changed text raises onValueChanged.</summary>
