@@ -31,7 +31,7 @@ public static class Program
 /// </summary>
 public class Host
 {
-    public const string Commands = "click Type.Method [args] | click ButtonName [n] | drag x y | release | touch Name | leave Name | toggle Name | key Name | wait seconds | screen | load Scene | remote join|leave Name | quit";
+    public const string Commands = "click Type.Method [args] | click ButtonName [n] | hold ButtonName seconds | drag x y | release | touch Name | leave Name | toggle Name | type FieldName text | key Name | wait seconds | screen | load Scene | remote join|leave Name | quit";
 
     int soundsShown;
     string sceneShown = string.Empty;
@@ -48,11 +48,13 @@ public class Host
         switch (words[0])
         {
             case "click": Click(args); break;
+            case "hold": Hold(args); break;
             case "drag": Drag(args); break;
             case "release": Release(); break;
             case "touch": Contact(args, true); break;
             case "leave": Contact(args, false); break;
             case "toggle": Toggle(args); break;
+            case "type": Type(args); break;
             case "key": Key(args); break;
             case "wait": Wait(args); break;
             case "screen": Screen(); break;
@@ -166,6 +168,29 @@ public class Host
             Frame(() => button.onClick.Invoke());
     }
 
+    /// <summary>Presses a button with pointer triggers, runs the game that long and lets go, as a held finger does.</summary>
+    void Hold(string[] args)
+    {
+        EventTrigger trigger = Named<EventTrigger>(Arg(args, 0)).FirstOrDefault();
+        float seconds;
+        if (trigger == null || !Seconds(Arg(args, 1), out seconds))
+        {
+            Console.WriteLine(trigger == null ? "no active button to hold named " + Arg(args, 0) : "hold takes a button and a number of seconds");
+            return;
+        }
+        Frame(() => Raise(trigger, EventTriggerType.PointerDown));
+        Engine.Run(seconds);
+        // As in Unity, a button hidden while held gets no pointer-up.
+        if (trigger && trigger.isActiveAndEnabled)
+            Frame(() => Raise(trigger, EventTriggerType.PointerUp));
+    }
+
+    static void Raise(EventTrigger trigger, EventTriggerType type)
+    {
+        foreach (EventTrigger.Entry entry in trigger.triggers.Where(e => e.eventID == type))
+            entry.callback.Invoke(new PointerEventData());
+    }
+
     void Drag(string[] args)
     {
         UIJoystick joystick = Object.FindObjectOfType<UIJoystick>();
@@ -241,6 +266,21 @@ public class Host
             Frame(() => toggle.isOn = !toggle.isOn);
     }
 
+    /// <summary>Types the text into an input field and ends the editing, as a player does.</summary>
+    void Type(string[] args)
+    {
+        InputField field = Named<InputField>(Arg(args, 0)).FirstOrDefault();
+        string text = string.Join(" ", args.Skip(1));
+        if (field == null)
+            Console.WriteLine("no active input field " + Arg(args, 0));
+        else
+            Frame(() =>
+            {
+                field.text = text;
+                field.onEndEdit.Invoke(field.text);
+            });
+    }
+
     void Key(string[] args)
     {
         KeyCode key;
@@ -256,10 +296,15 @@ public class Host
     void Wait(string[] args)
     {
         float seconds;
-        if (float.TryParse(Arg(args, 0), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds) && seconds > 0)
+        if (Seconds(Arg(args, 0), out seconds))
             Engine.Run(seconds);
         else
             Console.WriteLine("wait takes a number of seconds");
+    }
+
+    static bool Seconds(string text, out float seconds)
+    {
+        return float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds) && seconds > 0;
     }
 
     /// <summary>Every active text that says something, every active button, and the toggles.</summary>

@@ -9,13 +9,14 @@ using CinemaDirector;
 using EnergyBarToolkit;
 using SWS;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 public static class Scenes
 {
     public const string Skin = "Wolf";
-    static readonly string[] battleEnemies = { "Ant", "Scorpion", "Bee", "Butterfly", "Spider", "Phrynus", "FlyingMonster", "Wasp" };
+    static readonly string[] battleEnemies = { "Ant", "Scorpion", "Bee", "Butterfly", "Spider", "Phrynus", "Flying Monster", "Wasp" };
 
     static List<GameObject> built = new List<GameObject>();
     static readonly Dictionary<string, Enemy> enemyPrefabs = new Dictionary<string, Enemy>();
@@ -67,6 +68,18 @@ public static class Scenes
         GameObject go = UI(name, parent, typeof(Image), typeof(Button));
         foreach (Action action in onClick)
             go.GetComponent<Button>().onClick.AddListener(() => action());
+        return go;
+    }
+
+    /// <summary>A button held down: its pointer-down and pointer-up triggers, as the scene's EventTrigger holds them.</summary>
+    static GameObject Hold(string name, GameObject parent, Action down, Action up)
+    {
+        GameObject go = Press(name, parent);
+        EventTrigger.Entry press = new EventTrigger.Entry { eventID = EventTriggerType.PointerDown };
+        press.callback.AddListener(e => down());
+        EventTrigger.Entry release = new EventTrigger.Entry { eventID = EventTriggerType.PointerUp };
+        release.callback.AddListener(e => up());
+        go.AddComponent<EventTrigger>().triggers.AddRange(new[] { press, release });
         return go;
     }
 
@@ -379,12 +392,16 @@ public static class Scenes
         GameObject canvas = UI("Canvas", null);
         GameObject defaultUI = UI("defaultUI", canvas);
         Make("UI", defaultUI, typeof(UIController), typeof(UIHandler));
-        GameObject gameUI = BuildGameUI(defaultUI);
+        GameObject gameUI = BuildGameUI(defaultUI, controller);
         GameObject menuUI = BuildMenu(defaultUI);
         GameObject gameOverUI = Hidden(UI("gameOverUI", defaultUI, typeof(GameOverUI)));
-        foreach (string button in new[] { "restartButton", "moreGamesButton", "exitButton", "removeAdsButton" })
-            Press(button, gameOverUI);
+        GameOverUI gameOver = gameOverUI.GetComponent<GameOverUI>();
+        Press("restartButton", gameOverUI, () => gameOver.OnRestartPressed("restart"));
+        Press("moreGamesButton", gameOverUI, gameOver.OnShowMoreGamesPressed);
+        Press("exitButton", gameOverUI, gameOver.OnExitPressed);
+        Press("removeAdsButton", gameOverUI, gameOver.OnRemoveAdsPressed);
         GameObject resetBosses = Hidden(Press("resetBossesButton", gameOverUI));
+        resetBosses.GetComponent<Button>().onClick.AddListener(() => gameOver.OnResetBossesPressed(resetBosses));
         GameObject editor = BuildCharacterEditor(canvas, controller);
         BuildPopup("popup", canvas, typeof(Popup));
         Press("editorButton", menuUI.transform.Find("mainPageUI").gameObject, () => controller.ShowEditScreen(), () => editor.GetComponent<CharacterEditor>().OpenMe());
@@ -396,8 +413,8 @@ public static class Scenes
         GameObject matchPopup = Hidden(UI("matchMakerPopup", canvas, typeof(MatchMakerPopup)));
         Label("statusText", matchPopup);
         Hidden(Label("timerText", matchPopup));
-        Hidden(Press("refreshButton", matchPopup));
-        Press("closeButton", matchPopup);
+        Hidden(Press("refreshButton", matchPopup, matchPopup.GetComponent<MatchMakerPopup>().OnRefreshPressed));
+        Press("closeButton", matchPopup, matchPopup.GetComponent<MatchMakerPopup>().OnClosePressed);
 
         TutorialController tutorials = Make("TutorialController", null, typeof(TutorialController)).GetComponent<TutorialController>();
         tutorials.tutorialData = new[]
@@ -457,7 +474,7 @@ public static class Scenes
         generator.maxEnemies = 4;
 
         GameObject surprises = Make("SurpriseObjectController", null, typeof(SurpriseObjectController));
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < 11; i++)
         {
             Surprise(Hidden(At(Make("Surprise_" + (i + 1), surprises, typeof(ParticleSystem)), 15 * i - 50, 60)));
         }
@@ -566,10 +583,11 @@ public static class Scenes
         MapItem(go, "book");
     }
 
-    static GameObject BuildGameUI(GameObject parent)
+    static GameObject BuildGameUI(GameObject parent, GameController controller)
     {
         GameObject gameUI = Hidden(UI("gameUI", parent, typeof(GameUI)));
-        GameObject messages = UI("messagesPanel", gameUI, typeof(UIMessagesPanel));
+        GameUI hud = gameUI.GetComponent<GameUI>();
+        GameObject messages = UI("messagesPanel", parent, typeof(UIMessagesPanel));
         foreach (string text in new[] { "messageText", "helpText", "instructionsText", "adText" })
             Label(text, messages);
         foreach (string slider in new[] { "healthSlider", "thirstSlider", "hungerSlider" })
@@ -582,38 +600,61 @@ public static class Scenes
         foreach (string text in new[] { "scoreText", "levelTexts", "currencyText", "leaderboardText", "pointsCollectedUI" })
             Label(text, gameUI);
         Hidden(Label("timeText", gameUI));
-        foreach (string button in new[] { "invincibilityButton", "iceBallButton", "fireballButton", "lighteningButton", "healthButton", "poisonButton",
-            "plasmaButton", "superButton", "drinkButton", "eatButton", "runButton", "meResetBossesButton", "pickUpButton", "dropButton", "questsButton",
-            "callButton", "gameQuitButton", "chatButton", "attackButton", "jumpButton", "menuButton", "mapButton" })
-            Press(button, gameUI);
+        Press("invincibilityButton", gameUI, hud.OnInvincibilityPressed);
+        Press("iceBallButton", gameUI, hud.OnIceBallPressed);
+        Press("fireballButton", gameUI, hud.OnFireballPressed);
+        Press("lighteningButton", gameUI, hud.OnLighteningPressed);
+        Press("healthButton", gameUI, hud.OnHealthPressed);
+        Press("poisonButton", gameUI, hud.OnPoisonPressed);
+        Press("plasmaButton", gameUI, hud.OnPlasmaPressed);
+        Press("superButton", gameUI, hud.OnSuperPressed);
+        Hold("drinkButton", gameUI, hud.OnDrinkButtonPressed, hud.OnDrinkButtonReleased);
+        Hold("eatButton", gameUI, hud.OnEatPressed, hud.OnEatReleased);
+        Hold("runButton", gameUI, hud.OnDoubleRunPressed, hud.OnDoubleRunReleased);
+        Press("meResetBossesButton", gameUI);
+        Press("pickUpButton", gameUI, hud.OnPickUpPressed);
+        Press("dropButton", gameUI, hud.OnDropDownPressed);
+        Press("questsButton", gameUI);
+        Press("callButton", gameUI, hud.OnCallPressed);
+        Press("gameQuitButton", gameUI, () => hud.gameQuitPopup.ShowPopup());
+        Press("chatButton", gameUI, hud.OnChatPressed);
+        Press("attackButton", gameUI, hud.OnAttackPressed);
+        Press("jumpButton", gameUI, hud.OnJumpPressed);
+        Press("menuButton", gameUI, hud.OnMenuPressed);
+        Press("mapButton", gameUI, controller.MapPressed);
         UI("CallTutorial", gameUI.transform.Find("callButton").gameObject, typeof(TutorialCheck)).GetComponent<TutorialCheck>().shouldPauseGame = true;
         Hidden(gameUI.transform.Find("pickUpButton").gameObject);
         Hidden(gameUI.transform.Find("dropButton").gameObject);
         GameObject chat = Hidden(UI("chatPanel", gameUI, typeof(ChatUIPanel)));
-        chat.GetComponent<ChatUIPanel>().rowPrefab = chatRowPrefab;
-        Press("sendButton", chat);
-        UI("inputField", chat, typeof(InputField));
+        ChatUIPanel chatPanel = chat.GetComponent<ChatUIPanel>();
+        chatPanel.rowPrefab = chatRowPrefab;
+        Press("sendButton", chat, chatPanel.SendButtonPressed);
+        InputField input = UI("inputField", chat, typeof(InputField)).GetComponent<InputField>();
+        input.onValueChanged.AddListener(chatPanel.OnInputFieldValueChanged);
+        input.onEndEdit.AddListener(chatPanel.OnInputFieldEditingEnd);
         GameObject counter = UI("counterParentObj", chat);
         Label("counterText", counter);
         UI("contentRect", UI("chatScroll", chat));
         BuildPopup("twoButtonPopup", gameUI, typeof(TwoButtonPopup));
-        GameObject quit = UI("gameQuitPopup", gameUI, typeof(GameQuit));
-        GameObject exit = Hidden(UI("exitPopup", quit));
-        Press("yesButton", exit);
-        Press("noButton", exit);
+        GameQuit quit = UI("gameQuitPopup", gameUI, typeof(GameQuit)).GetComponent<GameQuit>();
+        GameObject exit = Hidden(UI("exitPopup", quit.gameObject));
+        Press("yesButton", exit, quit.YesPressed);
+        Press("noButton", exit, quit.NoPressed);
         return gameUI;
     }
 
     static GameObject BuildPopup(string name, GameObject parent, Type type)
     {
         GameObject popup = Hidden(UI(name, parent, type));
+        Popup shown = popup.GetComponent<Popup>();
         Label("messageLabel", popup);
-        Press("button", popup);
         if (type == typeof(TwoButtonPopup))
         {
-            Press("yesButton", popup);
-            Press("noButton", popup);
+            Press("yesButton", popup, shown.YesButtonClicked);
+            Press("noButton", popup, shown.NoButtonClicked);
         }
+        else
+            Press("button", popup, shown.OkButtonClicked);
         return popup;
     }
 
@@ -632,11 +673,12 @@ public static class Scenes
         }
         bar.GetComponent<BottomToggleGroup>().pages = pages;
 
+        MenuUI menuUI = menu.GetComponent<MenuUI>();
         pages[0].AddComponent<MainPageUI>();
-        Press("playOfflineButton", pages[0]);
-        Press("playOnlineButton", pages[0]);
-        Hidden(Press("resumeButton", pages[0]));
-        GameObject ranking = Press("rankingButton", pages[0]);
+        Press("playOfflineButton", pages[0], menuUI.PlayOfflineGame);
+        Press("playOnlineButton", pages[0], menuUI.PlayOnlineGame);
+        Hidden(Press("resumeButton", pages[0], menuUI.OnResumePressed));
+        GameObject ranking = Press("rankingButton", pages[0], () => pages[5].GetComponent<ScoringController>().OnRankingPressed());
         ranking.AddComponent<RankingButton>();
         Label("mainText", ranking, "Ranking");
 
@@ -658,12 +700,14 @@ public static class Scenes
             Label("unlockLevelText", UI("lockParent", spell));
         }
 
-        pages[2].AddComponent<GetPointsUI>();
+        GetPointsUI points = pages[2].AddComponent<GetPointsUI>();
         foreach (string text in new[] { "adventurePointsText", "freeVideoBonusPointsText", "inAppButton1Text", "inAppButton2Text", "inAppButton3Text" })
             Label(text, pages[2]);
-        foreach (string pack in new[] { "pack1Button", "pack2Button", "pack3Button", "valuePackButton" })
-            Label("priceText", UI(pack, pages[2], typeof(InAppButton)));
-        Press("freeVideoButton", pages[2]);
+        string[] packs = { "pack1Button", "pack2Button", "pack3Button", "valuePackButton" };
+        Action[] purchases = { points.OnPurchaseInApp1, points.OnPurchaseInApp2, points.OnPurchaseInApp3, points.OnPurchaseInAppSpecial };
+        for (int i = 0; i < packs.Length; i++)
+            Label("priceText", Press(packs[i], pages[2], purchases[i]).AddComponent<InAppButton>().gameObject);
+        Press("freeVideoButton", pages[2], points.OnShowRewardedVideoPressed);
 
         pages[3].AddComponent<BattleItems>().battleButtonPrefab = battleButtonPrefab;
         UI("buttonsParentTransform", pages[3]);
@@ -684,10 +728,18 @@ public static class Scenes
             Label(text, pages[5]);
         Label("newScoreText", pages[5], "NEW").AddComponent<ScaleInOut>();
 
-        pages[6].AddComponent<QualityButton>();
+        QualityButton quality = pages[6].AddComponent<QualityButton>();
+        bar.transform.Find("settingsToggle").GetComponent<Toggle>().onValueChanged.AddListener(isOn => { if (isOn) quality.SetQualityLevel(); });
         GameObject qualities = UI("qualities", pages[6], typeof(ToggleGroup));
-        foreach (string quality in new[] { "lowToggle", "mediumToggle", "highToggle" })
-            UI(quality, qualities, typeof(Toggle)).GetComponent<Toggle>().group = qualities.GetComponent<ToggleGroup>();
+        Action[] pressed = { quality.LowPressed, quality.MediumPressed, quality.HighPressed };
+        string[] qualityNames = { "lowToggle", "mediumToggle", "highToggle" };
+        for (int i = 0; i < qualityNames.Length; i++)
+        {
+            Toggle toggle = UI(qualityNames[i], qualities, typeof(Toggle)).GetComponent<Toggle>();
+            toggle.group = qualities.GetComponent<ToggleGroup>();
+            Action press = pressed[i];
+            toggle.onValueChanged.AddListener(isOn => { if (isOn) press(); });
+        }
 
         Label("moreGamesText", pages[7], "More games are coming.");
         foreach (GameObject page in pages.Skip(1))
@@ -728,7 +780,7 @@ public static class Scenes
         }
         editor.callButtonSprites = Enumerable.Range(0, 3).Select(i => new Sprite { name = "CallButton_" + i }).ToArray();
         editor.babyItems = new GameObject[0];
-        Label("priceText", Press("purchaseButton", editorObject));
+        Label("priceText", Press("purchaseButton", editorObject, editor.PurchaseButtonPressed));
         Label("currencyText", editorObject);
         Press("doneButton", editorObject, () => editorObject.SetActive(false), editor.DonePressed, () => controller.HideEditScreen());
         Press("closeButton", editorObject, () => editorObject.SetActive(false), () => controller.HideEditScreen());

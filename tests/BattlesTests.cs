@@ -50,6 +50,7 @@ public class BattlesTests : SceneTest
     public void WavesComeEveryFifteenSeconds()
     {
         Do(() => Object.FindObjectOfType<BattlesController>().Init(5));
+        Assert.Equal("猎杀\n4 蜘蛛\n2 螃蟹\n2 飞行怪物", Hud.messagesPanel.messageText.text);
         Game.player.isInvincible = true;
         Engine.Run(1.1f);
         Assert.Equal(4, Fighting().Length);

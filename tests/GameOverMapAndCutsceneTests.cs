@@ -22,7 +22,7 @@ public class GameOverTests : SceneTest
         GameOverUI gameOver = GameOver();
         Assert.True(gameOver.gameObject.activeInHierarchy);
         Assert.False(Game.resetBossesRectTransform.gameObject.activeSelf);
-        Do(() => gameOver.OnRestartPressed("restart"));
+        Press("restartButton");
         Engine.Run(0.5f);
         Assert.Equal(1, KTPlayerPrefs.GetInt("RestartCount"));
         Assert.True(Game.isGameStarted);
@@ -33,12 +33,14 @@ public class GameOverTests : SceneTest
     [Fact]
     public void MoreGamesReloadsToItsPageAndExitReloadsToTheMenuAfterAnInterstitial()
     {
-        Do(GameOver().OnShowMoreGamesPressed);
+        GameOver();
+        Press("moreGamesButton");
         Engine.Run(0.5f);
         Assert.True(Menu.moreGamesToggle.isOn);
         Assert.False(Game.isGameStarted);
 
-        Do(GameOver().OnExitPressed);
+        GameOver();
+        Press("exitButton");
         Engine.Run(0.5f);
         Assert.Equal(1, AdNetwork.interstitialsShown);
         Assert.True(Menu.mainPageUI.gameObject.activeInHierarchy);
@@ -51,10 +53,10 @@ public class GameOverTests : SceneTest
         foreach (Constants.EnemyType kind in new[] { Constants.EnemyType.kEnemyBoss, Constants.EnemyType.kEnemySuperBoss, Constants.EnemyType.kEnemyClan })
             foreach (Constants.EnemyBossType boss in System.Enum.GetValues(typeof(Constants.EnemyBossType)))
                 Controller.SetEnemyDefeated(kind, boss);
-        GameOverUI gameOver = GameOver();
+        GameOver();
         GameObject button = Game.resetBossesRectTransform.gameObject;
         Assert.True(button.activeSelf);
-        Do(() => gameOver.OnResetBossesPressed(button));
+        Press("resetBossesButton");
         Assert.False(button.activeSelf);
         Assert.False(Controller.AreAllBossesDefeated() || Controller.AreAllSuperBossesDefeated() || Controller.AreAllEnemyClansDefeated());
         Assert.Equal(1, KTPlayerPrefs.GetInt("BossUnlocked" + Constants.EnemyBossType.kBossSpider));

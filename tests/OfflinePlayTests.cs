@@ -8,7 +8,7 @@ public class OfflinePlayTests : SceneTest
     [Fact]
     public void OfflinePlayPutsALivePlayerFollowedByTheCameraAndTheHudUp()
     {
-        Do(Menu.PlayOfflineGame);
+        Press("playOfflineButton");
         Engine.Run(1.5f);
 
         Assert.True(Game.player);
@@ -126,15 +126,15 @@ public class OfflinePlayTests : SceneTest
     }
 
     [Fact]
-    public void QualityButtonsStoreTheQualityAndSetTheShadows()
+    public void SettingsOpenOnTheStoredQualityAndItsTogglesStoreItAndSetTheShadows()
     {
         Do(() => Find<UnityEngine.UI.Toggle>("settingsToggle").isOn = true);
         QualityButton quality = Object.FindObjectOfType<QualityButton>();
-        Do(quality.LowPressed);
+        Assert.True(quality.mediumToggle.isOn);
+        Do(() => quality.lowToggle.isOn = true);
         Assert.Equal(Constants.Quality.kQualityLow, Controller.GetQuality());
         Assert.Equal(LightShadows.Soft, Game.shadowsLight.shadows);
-        Assert.True(quality.lowToggle.isOn);
-        Do(quality.HighPressed);
+        Do(() => quality.highToggle.isOn = true);
         Assert.Equal(LightShadows.None, Game.shadowsLight.shadows);
         Assert.True(quality.highToggle.isOn && !quality.lowToggle.isOn);
     }

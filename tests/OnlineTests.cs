@@ -44,7 +44,7 @@ public class OnlineTests : SceneTest
         Assert.Equal("先杀 8 个敌人的玩家获胜", Hud.messagesPanel.messageText.text);
         Assert.Equal("Score: 0", Hud.scoreText.text);
         Assert.Equal("Player: 0", Hud.leaderboardText.text);
-        Assert.Equal(3 + 4, Object.FindObjectsOfType<NetworkEnemy>().Length);
+        Assert.Equal(3 + 5, Object.FindObjectsOfType<NetworkEnemy>().Length);
         Assert.Equal(2, Object.FindObjectsOfType<NetworkFood>().Length);
         Assert.False(Game.magicItemsParent.activeSelf);
     }
@@ -74,18 +74,22 @@ public class OnlineTests : SceneTest
     }
 
     [Fact]
-    public void ReachingTheKillCountWinsOnceSubmitsTheScoreAndReturnsToTheMenu()
+    public void KillingEveryNetworkEnemyWinsOnceAndTheScoresPageThenShowsTheScore()
     {
         Matched();
-        for (int i = 0; i < PhotonMatchMaker.maxPlayerKills + 1; i++)
-            Do(() => Game.player.GetComponent<NetworkCharacter>().UpdateScore(100));
+        int score = 0;
+        foreach (Enemy enemy in Object.FindObjectsOfType<NetworkEnemy>().Select(n => n.GetComponent<Enemy>()))
+        {
+            score += enemy.rewardValue;
+            Do(() => enemy.TakeHit(enemy.health, Game.player));
+        }
         Assert.Equal("Game Over - Winner is Player", Hud.messagesPanel.messageText.text);
         Assert.Equal(1, KTPlayerPrefs.GetInt("KTTotalVictories"));
-        Assert.Equal(800, KTPlayerPrefs.GetInt("KTLastScore"));
         Assert.Single(AudioSource.played.FindAll(s => s == "multiplayerWonClip"));
         Engine.Run(6.1f);
         Assert.False(PhotonNetwork.inRoom);
-        Assert.True(Menu.gameObject.activeInHierarchy);
+        Do(() => Find<UnityEngine.UI.Toggle>("scoresToggle").isOn = true);
+        Assert.Equal(score.ToString(), Game.scoringController.lastScoreText.text);
     }
 
     [Fact]
@@ -136,12 +140,12 @@ public class OnlineTests : SceneTest
         ChatUIPanel chat = Hud.chatPanel;
         Do(Hud.OnChatPressed);
         Assert.False(chat.sendButton.interactable);
-        Do(() => chat.OnInputFieldValueChanged("   "));
+        Do(() => chat.inputField.text = "   ");
         Assert.False(chat.sendButton.interactable);
-        Do(() => chat.OnInputFieldEditingEnd("Hells shell"));
-        Assert.Equal("**** shell", chat.inputField.text);
+        new Host().Execute("type inputField Hells a seashell");
+        Assert.Equal("**** a seashell", chat.inputField.text);
         Assert.True(chat.sendButton.interactable);
-        Do(chat.SendButtonPressed);
+        Press("sendButton");
         Assert.Equal(string.Empty, chat.inputField.text);
         Assert.False(chat.sendButton.interactable);
     }
@@ -152,8 +156,8 @@ public class OnlineTests : SceneTest
         Matched();
         int ended = 0;
         PhotonMatchMaker.SharedInstance().onGameEnd += () => ended++;
-        Do(Hud.gameQuitPopup.ShowPopup);
-        Do(Hud.gameQuitPopup.YesPressed);
+        Press("gameQuitButton");
+        Press("yesButton");
         Engine.Step();
         Assert.False(PhotonNetwork.inRoom);
         Assert.Equal(1, ended);

@@ -28,6 +28,12 @@ public abstract class SceneTest : EngineTest
         Engine.Step();
     }
 
+    /// <summary>A press of the active button of that name, as the scene wires it.</summary>
+    protected static void Press(string name)
+    {
+        Do(Find<UnityEngine.UI.Button>(name).onClick.Invoke);
+    }
+
     protected static T Find<T>(string name) where T : Component
     {
         foreach (T component in UnityEngine.Object.FindObjectsOfType<T>())

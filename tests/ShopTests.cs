@@ -84,11 +84,13 @@ public class ShopTests : SceneTest
     public void AWatchedVideoPaysItsValueAndSetsTheNextAndNoVideoSaysSo()
     {
         GetPointsUI page = PointsPage();
-        Do(page.OnShowRewardedVideoPressed);
-        Do(Menu.twoButtonPopup.YesButtonClicked);
+        Press("freeVideoButton");
+        Press("yesButton");
         Assert.Equal(1000, Controller.GetCurrency());
         Assert.Equal("Video Complete.\nYou earned 1000.", Menu.popup.messageLabel.text);
         Assert.Equal("Get 2000 Free Points", page.freeVideoBonusPointsText.text);
+        Press("button");
+        Assert.False(Menu.popup.IsPopupActive());
 
         AdNetwork.hasRewardedVideo = false;
         Do(page.OnShowRewardedVideoPressed);

@@ -21,12 +21,13 @@ public class WorldTests : SceneTest
         Assert.False(Hud.eatButton.gameObject.activeSelf);
 
         Mushroom mushroom = Find<Mushroom>("Mushroom_1");
-        GameObject icon = mushroom.GetComponent<bl_MiniMapItem>().IconInstance;
-        Touch("Mushroom_1");
-        Do(Hud.OnEatPressed);
         Engine.Run(1f);
+        GameObject icon = mushroom.GetComponent<bl_MiniMapItem>().IconInstance;
+        Assert.True(icon);
+        Touch("Mushroom_1");
+        new Host().Execute("hold eatButton 1");
         Assert.True(mushroom);
-        Engine.Run(1.1f);
+        new Host().Execute("hold eatButton 2.1");
         Assert.False(mushroom);
         Assert.False(icon);
         Assert.Equal(1000, Controller.GetCurrency());
@@ -101,6 +102,8 @@ public class WorldTests : SceneTest
         Parent parent = Find<Parent>("Parent_2");
         Touch("Parent_2");
         Assert.False(Hud.gameObject.activeSelf);
+        Assert.Equal("Playtime", Hud.messagesPanel.messageText.text);
+        Assert.True(Hud.messagesPanel.messageText.gameObject.activeInHierarchy);
         Assert.False(Camera.main.GetComponent<KTCamera>().enabled);
         Assert.True(Camera.main.GetComponent<SWS.splineMove>().tween.IsPlaying());
         Engine.Run(4.1f);

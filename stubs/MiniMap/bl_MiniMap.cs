@@ -1,6 +1,6 @@
 // Stand-in for the minimap plugin (bl_MiniMap, bl_MiniMapItem, bl_IconItem, ItemEffect): an
-// item puts a copy of its icon prefab under the minimap when it starts, and DestroyItem removes
-// it. Nothing is drawn.
+// item puts a copy of its icon prefab under the minimap when it starts or, if none is shown yet,
+// when the minimap is shown; DestroyItem removes it. Nothing is drawn.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -9,6 +9,13 @@ public enum ItemEffect { None, Pulse, Fade }
 public class bl_MiniMap : MonoBehaviour
 {
     public GameObject m_Target;
+
+    /// <summary>Items that started before the minimap was shown get their icons now.</summary>
+    void OnEnable()
+    {
+        foreach (bl_MiniMapItem item in FindObjectsOfType<bl_MiniMapItem>())
+            item.CreateIcon(this);
+    }
 }
 
 public class bl_MiniMapItem : MonoBehaviour
@@ -26,6 +33,7 @@ public class bl_MiniMapItem : MonoBehaviour
     public Transform m_Target;
 
     GameObject icon;
+    bool waitingForIcon;
 
     /// <summary>The icon on the minimap, while the item has one.</summary>
     public GameObject IconInstance { get { return icon; } }
@@ -34,9 +42,15 @@ public class bl_MiniMapItem : MonoBehaviour
 
     void Start()
     {
-        bl_MiniMap miniMap = FindObjectOfType<bl_MiniMap>();
-        if (GraphicPrefab != null && miniMap != null)
+        waitingForIcon = true;
+        CreateIcon(FindObjectOfType<bl_MiniMap>());
+    }
+
+    internal void CreateIcon(bl_MiniMap miniMap)
+    {
+        if (waitingForIcon && GraphicPrefab != null && miniMap != null)
         {
+            waitingForIcon = false;
             icon = Instantiate(GraphicPrefab, miniMap.transform);
             if (icon.GetComponent<Image>())
                 icon.GetComponent<Image>().sprite = Icon;
@@ -45,6 +59,7 @@ public class bl_MiniMapItem : MonoBehaviour
 
     public void DestroyItem(bool inmediate)
     {
+        waitingForIcon = false;
         if (icon != null)
             Destroy(icon);
         icon = null;

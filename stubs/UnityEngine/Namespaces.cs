@@ -58,9 +58,29 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
-    public class PointerEventData
+    using UnityEngine.Events;
+
+    public class BaseEventData { }
+
+    public class PointerEventData : BaseEventData
     {
         public Vector2 position;
+    }
+
+    public enum EventTriggerType { PointerDown, PointerUp }
+
+    /// <summary>The pointer events a scene wires to a widget; the host raises them.</summary>
+    public class EventTrigger : MonoBehaviour
+    {
+        public class TriggerEvent : UnityEvent<BaseEventData> { }
+
+        public class Entry
+        {
+            public EventTriggerType eventID;
+            public TriggerEvent callback = new TriggerEvent();
+        }
+
+        public List<Entry> triggers = new List<Entry>();
     }
 
     public interface IBeginDragHandler { void OnBeginDrag(PointerEventData eventData); }

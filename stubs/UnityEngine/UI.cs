@@ -123,8 +123,10 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         public class OnChangeEvent : UnityEvent<string> { }
+        public class SubmitEvent : UnityEvent<string> { }
 
         public OnChangeEvent onValueChanged = new OnChangeEvent();
+        public SubmitEvent onEndEdit = new SubmitEvent();
         [SerializeField] string m_Text = string.Empty;
 
         /// <summary>A changed text raises onValueChanged.</summary>
