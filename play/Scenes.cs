@@ -263,6 +263,14 @@ public static class Scenes
         player.GetComponent<CapsuleCollider>().center = new Vector3(0, 1, 0);
         Make("Model", player, typeof(Animator));
         Body(player);
+        for (int i = 0; i < 3; i++)
+        {
+            Parent member = At(Make("FamilyMember_" + (i + 1), player, typeof(Parent)), 3 * (i + 1), -2).GetComponent<Parent>();
+            member.parentIndex = i + 1;
+            member.model = Make("model", member.gameObject, typeof(Animator));
+            member.myRenderer = new Renderer[] { Body(member.gameObject) };
+            player.GetComponent<KTPlayer>().familyMembers.Add(member);
+        }
         player.GetComponent<NetworkHealth>().energyBar = Make("HealthBar", player, typeof(EnergyBar), typeof(FilledRendererUGUI)).GetComponent<EnergyBar>();
         Wire(built);
         return player;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -11,6 +12,7 @@ public class EnemyGenerator : MonoBehaviour
     public int maxEnemies = 6;
     public float respawnDelay = 10f;
 
+    readonly List<Enemy> generated = new List<Enemy>();
     bool isGenerating;
     int nextSpawnPoint;
 
@@ -32,14 +34,18 @@ public class EnemyGenerator : MonoBehaviour
         Enemy prefab = enemyPrefabs[Random.Range(0, enemyPrefabs.Length)];
         Transform point = spawnPoints[nextSpawnPoint++ % spawnPoints.Length];
         Enemy enemy = Instantiate(prefab, point.position, point.rotation);
+        generated.Add(enemy);
         // Offline enemies act on their own, so their network parts go, as the player's do.
         Destroy(enemy.GetComponent<NetworkEnemy>());
         Destroy(enemy.GetComponent<PhotonView>());
     }
 
+    /// <summary>
+    /// Only an enemy of this generator's is replaced; bosses, clans and giants are not.
+    /// </summary>
     public void ReduceEnemies(Enemy enemy)
     {
-        if (isGenerating)
+        if (isGenerating && generated.Remove(enemy))
         {
             Invoke("Generate", respawnDelay);
         }

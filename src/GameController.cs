@@ -803,6 +803,8 @@ public class GameController : MonoBehaviour {
 		// player field, and the clone takes the prefab's position.
 		KTPlayer player = (KTPlayer)Resources.Load (CurrentSkin + "/Player", typeof(KTPlayer));
 		KTPlayer pl = (KTPlayer)Instantiate (player);
+		pl.UpdateMaterial (0);
+		pl.UpdateTatoo (0);
 		pl.transform.position = player.transform.position;
 		pl.transform.localScale = Vector3.one;
 		// Network components are stripped for offline play.

@@ -13,6 +13,7 @@ public class KTPlayer : MonoBehaviour
     public PlayerSpawnPoint[] spawnPoints;
     public bool isInvincible;
     public Enemy eatingEnemy;
+    /// <summary>familyMembers[i] is character slot i + 1 (mate, family, family_2).</summary>
     public List<Parent> familyMembers = new List<Parent>();
     public Parent cub;
 
@@ -56,6 +57,7 @@ public class KTPlayer : MonoBehaviour
     void Start()
     {
         GameController.SharedController().onMove += OnMove;
+        ShowFamily();
     }
 
     void OnDestroy()
@@ -71,7 +73,6 @@ public class KTPlayer : MonoBehaviour
     /// </summary>
     void Update()
     {
-        familyMembers.RemoveAll(member => member == null);
         if (isDrinking)
         {
             gameUI.thirstSlider.IncrementSliderValue(drinkRate * Time.deltaTime);
@@ -414,16 +415,16 @@ public class KTPlayer : MonoBehaviour
     }
 
     /// <summary>
-    /// The play with a parent is over: the parent joins the family and can be called.
+    /// The play with a parent is over: its slot joins the family, and that slot's member comes to
+    /// the player and can be called.
     /// </summary>
     public void StopJumpAndPlay()
     {
         BecomeIdle();
-        if (playmate && !familyMembers.Contains(playmate))
+        if (playmate && !Controller.IsFamilyFriend(playmate.parentIndex))
         {
-            familyMembers.Add(playmate);
             Controller.AddFamilyMember(playmate.parentIndex);
-            gameUI.EnableCallButton();
+            ShowFamily();
             GameController.SharedController().ShowFamilyAlert();
         }
         playmate = null;
@@ -478,13 +479,31 @@ public class KTPlayer : MonoBehaviour
     #region Family
 
     /// <summary>
-    /// With no family, kHelpNoFamily; with no live enemy near, kHelpNoEnemy; else the family
-    /// comes to the player's side.
+    /// Each slot's member is with the player, in its chosen look, once that slot is family, and
+    /// hidden before; with any family the call button shows.
+    /// </summary>
+    void ShowFamily()
+    {
+        for (int i = 0; i < familyMembers.Count; i++)
+        {
+            familyMembers[i].gameObject.SetActive(Controller.IsFamilyFriend(i + 1));
+            familyMembers[i].UpdateTexture();
+            familyMembers[i].UpdateTatoo();
+        }
+        if (familyMembers.Any(member => member.gameObject.activeSelf))
+        {
+            gameUI.EnableCallButton();
+        }
+    }
+
+    /// <summary>
+    /// With no family present, kHelpNoFamily; with no live enemy near, kHelpNoEnemy; else the
+    /// family comes to the player's side.
     /// </summary>
     public Constants.HelpState CallFamilyMembers()
     {
-        familyMembers.RemoveAll(member => member == null);
-        if (familyMembers.Count == 0)
+        List<Parent> present = familyMembers.Where(member => member.gameObject.activeSelf).ToList();
+        if (present.Count == 0)
         {
             return Constants.HelpState.kHelpNoFamily;
         }
@@ -493,9 +512,9 @@ public class KTPlayer : MonoBehaviour
         {
             return Constants.HelpState.kHelpNoEnemy;
         }
-        for (int i = 0; i < familyMembers.Count; i++)
+        for (int i = 0; i < present.Count; i++)
         {
-            familyMembers[i].transform.position = transform.TransformPoint(new Vector3(3f * (i + 1), 0f, -2f));
+            present[i].transform.position = transform.TransformPoint(new Vector3(3f * (i + 1), 0f, -2f));
         }
         return Constants.HelpState.kHelpOn;
     }
@@ -550,12 +569,21 @@ public class KTPlayer : MonoBehaviour
 
     public void UpdateMaterial(int character)
     {
-        SetSkin(GetComponentsInChildren<SkinnedMeshRenderer>(true), Controller.GetTextureIndex(character));
+        SetSkin(BodyRenderers(), Controller.GetTextureIndex(character));
     }
 
     public void UpdateTatoo(int character)
     {
-        SetTatoo(GetComponentsInChildren<SkinnedMeshRenderer>(true), Controller.GetTatooIndex(character));
+        SetTatoo(BodyRenderers(), Controller.GetTatooIndex(character));
+    }
+
+    /// <summary>
+    /// The player's own renderers: the family members beside it wear their own looks.
+    /// </summary>
+    Renderer[] BodyRenderers()
+    {
+        Renderer[] members = familyMembers.SelectMany(member => member.myRenderer).ToArray();
+        return GetComponentsInChildren<SkinnedMeshRenderer>(true).Where(r => !members.Contains(r)).ToArray();
     }
 
     /// <summary>

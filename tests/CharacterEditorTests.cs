@@ -79,20 +79,29 @@ public class CharacterEditorTests : SceneTest
     }
 
     [Fact]
-    public void ALockedPreviewIsNeverSavedAndDonePutsOwnedChoicesOnThePlayer()
+    public void ALockedPreviewIsNeverSavedAndOwnedChoicesDressThePlayerFromTheStartAndItsFamily()
     {
         Controller.PurchaseTexture(0, 4);
+        Controller.PurchaseTexture(1, 2);
+        Controller.AddFamilyMember(1);
         Choose("Option_3");
-        Do(() => Find<Button>("closeButton").onClick.Invoke());
+        Press("closeButton");
         Assert.Equal(0, Controller.GetTextureIndex(0));
 
-        Do(Menu.PlayOfflineGame);
-        Do(Hud.OnMenuPressed);
-        Do(Find<Button>("editorButton").onClick.Invoke);
+        Press("editorButton");
         Choose("Option_4");
-        Do(() => Find<Button>("doneButton").onClick.Invoke());
-        Assert.Equal(4, Controller.GetTextureIndex(0));
+        Press("doneButton");
+        Press("playOfflineButton");
+        Assert.Same(Resources.Load<Texture>("SkinTextures/SkinTexture_4"), Game.player.GetComponentInChildren<SkinnedMeshRenderer>().materials[0].mainTexture);
+
+        Do(Hud.OnMenuPressed);
+        Press("editorButton");
+        Choose("mate");
+        Choose("Option_2");
+        Press("doneButton");
+        Assert.Same(Resources.Load<Texture>("SkinTextures/SkinTexture_2"), Game.player.familyMembers[0].myRenderer[0].materials[0].mainTexture);
         Assert.Same(Resources.Load<Texture>("SkinTextures/SkinTexture_4"), Game.player.GetComponentInChildren<SkinnedMeshRenderer>().materials[0].mainTexture);
         Assert.True(Game.defaultUI.activeSelf);
+        Assert.Empty(Debug.errors);
     }
 }

@@ -100,6 +100,8 @@ public class EnemyAndMagicTests : SceneTest
         foreach (Enemy other in Object.FindObjectsOfType<Enemy>().Where(e => e.enemyType == Constants.EnemyType.kEnemyBoss))
             Do(() => other.TakeHit(other.health, Game.player));
         Assert.True(Controller.AreAllBossesDefeated());
+        Engine.Run(Game.enemyGenerator.respawnDelay + 0.1f);
+        Assert.Equal(Game.enemyGenerator.maxEnemies, Object.FindObjectsOfType<Enemy>().Count(e => e.transform.parent == null));
     }
 
     [Fact]
@@ -127,26 +129,34 @@ public class EnemyAndMagicTests : SceneTest
     }
 
     [Fact]
-    public void TheCallAnswersNoFamilyThenComesWhenAnEnemyIsNearAndSaysNothingWithoutOne()
+    public void TheCallAnswersNoFamilyThenAJoinedSlotsMemberStaysWithThePlayerAndComesWhenAnEnemyIsNear()
     {
         Do(Hud.OnCallPressed);
         Assert.Equal("你还没有士兵", Hud.messagesPanel.helpText.text);
 
-        Parent parent = Find<Parent>("Parent_1");
-        Do(() => Physics.ReportContact(Game.player.GetComponent<Collider>(), parent.GetComponent<Collider>()));
+        Do(() => Physics.ReportContact(Game.player.GetComponent<Collider>(), Find<Collider>("Parent_2")));
         Engine.Run(4.1f);
-        Assert.Contains(parent, Game.player.familyMembers);
+        Assert.True(Controller.IsFamilyMemberUnlocked(2));
+        Assert.False(Game.player.familyMembers[0].gameObject.activeSelf);
         Assert.True(Hud.callButton.gameObject.activeSelf);
-        Assert.True(Controller.IsFamilyMemberUnlocked(parent.parentIndex));
 
         Do(() => Hud.messagesPanel.helpText.text = string.Empty);
         Do(Hud.OnCallPressed);
         Assert.Equal(string.Empty, Hud.messagesPanel.helpText.text);
 
+        Do(() => Game.player.transform.position += Vector3.forward * 60);
+        Engine.Step();
+        Assert.Null(Find<Parent>("Parent_2"));
         Ahead(10);
         Do(Hud.OnCallPressed);
         Assert.Equal("有人来帮忙了", Hud.messagesPanel.helpText.text);
-        Assert.True(Enemy.Distance(parent.transform, Game.player.transform) < 10f);
+        Assert.True(Enemy.Distance(Game.player.familyMembers[1].transform, Game.player.transform) < 10f);
         Assert.Equal("Howl", Game.player.GetComponentInChildren<Animator>().lastTrigger);
+
+        Do(Game.RestartPressed);
+        Press("playOfflineButton");
+        Engine.Step();
+        Assert.True(Game.player.familyMembers[1].gameObject.activeSelf && !Game.player.familyMembers[0].gameObject.activeSelf);
+        Assert.True(Hud.callButton.gameObject.activeSelf);
     }
 }
