@@ -31,7 +31,7 @@ public static class Program
 /// </summary>
 public class Host
 {
-    public const string Commands = "click Type.Method [args] | click ButtonName [n] | hold ButtonName seconds | drag x y | release | touch Name | leave Name | toggle Name | type FieldName text | key Name | wait seconds | screen | load Scene | remote join|leave Name | quit";
+    public const string Commands = "click Type.Method [args] | click ButtonName [n] | hold ButtonName seconds | drag x y | release | touch Name | leave Name | toggle Name | type FieldName text | key Name | wait seconds | screen | load Scene [story] | remote join|leave Name | quit";
 
     int soundsShown;
     string sceneShown = string.Empty;
@@ -58,7 +58,7 @@ public class Host
             case "key": Key(args); break;
             case "wait": Wait(args); break;
             case "screen": Screen(); break;
-            case "load": Frame(() => SceneManager.LoadScene(Arg(args, 0))); break;
+            case "load": Load(args); break;
             case "remote": Remote(args); break;
             case "quit": return false;
             default: Console.WriteLine("unknown command '" + words[0] + "'; the commands are: " + Commands); break;
@@ -237,6 +237,26 @@ public class Host
                 Physics.ReportContact(player, other);
             else
                 Physics.ReportSeparation(player, other);
+        });
+    }
+
+    /// <summary>
+    /// Loads a scene with time running, as in a freshly opened scene, and the story number given
+    /// (0 when none is), as the game's caller of a cutscene would set it.
+    /// </summary>
+    void Load(string[] args)
+    {
+        int story = 0;
+        if (args.Length > 1 && !int.TryParse(args[1], out story))
+        {
+            Console.WriteLine("load takes a scene and, for a cutscene, a story number");
+            return;
+        }
+        Frame(() =>
+        {
+            Controller.cutSceneStoryNumber = story;
+            Time.timeScale = 1;
+            SceneManager.LoadScene(Arg(args, 0));
         });
     }
 

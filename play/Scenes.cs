@@ -808,7 +808,7 @@ public static class Scenes
         Label("messageText", canvas);
         Label("messageMiddleText", canvas);
         UI("badgeImage", canvas, typeof(Image)).GetComponent<Image>().sprite = new Sprite { texture = new Texture2D(512, 512) };
-        BuildPopup("popup", canvas, typeof(Popup));
+        BuildPopup("popup", canvas, typeof(TwoButtonPopup));
         CutSceneCharacter[] characters = Enumerable.Range(1, 2).Select(i => Hidden(Make("Character_" + i, null, typeof(CutSceneCharacter), typeof(Animator))).GetComponent<CutSceneCharacter>()).ToArray();
         characters[0].walkTime = 1;
         characters[1].sceneType = CutSceneType.kTakeAway;
@@ -832,11 +832,15 @@ public static class Scenes
         Wire(built);
     }
 
+    /// <summary>A director cutscene: story 1 runs three seconds and its timeline ends by loading the game scene.</summary>
     static void BuildDirectorCutScene()
     {
         built = new List<GameObject>();
         DirectorCutSceneController director = Make("DirectorCutSceneController", null, typeof(DirectorCutSceneController)).GetComponent<DirectorCutSceneController>();
-        director.cutScenes = new[] { new CutSceneGroup { storyNumber = 1, cutScene = Make("Cutscene_1", null, typeof(Cutscene)).GetComponent<Cutscene>() } };
+        Cutscene cutscene = Make("Cutscene_1", null, typeof(Cutscene)).GetComponent<Cutscene>();
+        cutscene.Duration = 3;
+        cutscene.CutsceneFinished += () => UnityEngine.SceneManagement.SceneManager.LoadScene("GamePlayScene");
+        director.cutScenes = new[] { new CutSceneGroup { storyNumber = 1, cutScene = cutscene } };
     }
 
     #endregion

@@ -153,10 +153,10 @@ public class CutSceneController : MonoBehaviour {
         completedCharacters++;
 
         // When the count reaches the number of characters, the cutscene's last action has
-        // finished, and the game scene follows the fade.
+        // finished, and the share question leads to the fade and the game scene.
         if (completedCharacters == maxCharacters)
         {
-            FadeIn();
+            ShowSharePopup();
         }
         else
         {

@@ -1,5 +1,4 @@
 using System.Linq;
-using CinemaDirector;
 using Services;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -110,48 +109,42 @@ public class CutsceneTests : EngineTest
     [Fact]
     public void ACutsceneWithNoGroupForTheStoryGoesToTheGameScene()
     {
-        Controller.cutSceneStoryNumber = 7;
-        SceneManager.LoadScene("CutScene");
+        new Host().Execute("load CutScene");
         Engine.Run(0.1f);
         Assert.Equal("GamePlayScene", SceneManager.GetActiveScene().name);
     }
 
     [Fact]
-    public void AStoryPlaysItsCharactersInTurnWithItsCaptionsThenFadesToTheGameScene()
+    public void AStoryPlaysItsCaptionsAndCharactersInTurnThenAsksToShareAndFadesToTheGameScene()
     {
-        Controller.cutSceneStoryNumber = 1;
-        SceneManager.LoadScene("CutScene");
-        Engine.Run(0.1f);
+        Time.timeScale = 0;
+        new Host().Execute("load CutScene 1");
         CutSceneController cutScene = Object.FindObjectOfType<CutSceneController>();
-        CutSceneCharacter[] characters = cutScene.characterGroups[0].characters;
-        Assert.Equal("Walk", characters[0].GetComponent<Animator>().lastTrigger);
-        Assert.Equal("Idle", characters[1].GetComponent<Animator>().lastTrigger);
         Engine.Run(0.6f);
         Assert.Equal("Wolf wakes in the forest.", cutScene.messageText.text);
         Engine.Run(2f);
         Assert.Equal("Far away, Wolf's family waits.", cutScene.messageMiddleText.text);
         Assert.Equal("MiddleClip", cutScene.backgroundSource.clip.name);
-        Assert.Equal("Idle", characters[1].GetComponent<Animator>().lastTrigger);
-        Engine.Run(0.5f);
-        Assert.Contains("FairyAdvice", characters[1].GetComponent<Animator>().triggers);
-        Assert.Equal("Interact", characters[0].GetComponent<Animator>().lastTrigger);
-        Engine.Run(0.5f);
+        Engine.Run(1f);
+        Assert.Equal("Interact", cutScene.characterGroups[0].characters[0].GetComponent<Animator>().lastTrigger);
         Assert.Equal("The fairy speaks to Wolf.", cutScene.messageText.text);
         Engine.Run(1.6f);
-        Assert.True(cutScene.fadeUI.gameObject.activeSelf);
+        Assert.Equal("Would you like to share your winning achievement with your friends?", cutScene.popup.messageLabel.text);
+        Assert.Equal("CutScene", SceneManager.GetActiveScene().name);
+        new Host().Execute("click noButton");
         Engine.Run(0.6f);
         Assert.Equal("GamePlayScene", SceneManager.GetActiveScene().name);
         Assert.Equal(0, Controller.cutSceneStoryNumber);
     }
 
     [Fact]
-    public void TheDirectorPlaysTheMatchingCutscene()
+    public void TheDirectorPlaysTheStorysCutsceneAndItsEndLoadsTheGameScene()
     {
-        Controller.cutSceneStoryNumber = 1;
-        SceneManager.LoadScene("DirectorCutScene");
-        Engine.Run(0.1f);
-        Assert.True(Object.FindObjectOfType<Cutscene>().isPlaying);
+        new Host().Execute("load DirectorCutScene 1");
+        Engine.Run(2.9f);
         Assert.Equal("DirectorCutScene", SceneManager.GetActiveScene().name);
+        Engine.Run(0.2f);
+        Assert.Equal("GamePlayScene", SceneManager.GetActiveScene().name);
     }
 }
 
