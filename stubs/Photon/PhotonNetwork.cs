@@ -54,8 +54,6 @@ public class ServerSettings
 
 public struct PhotonMessageInfo
 {
-    public PhotonPlayer sender;
-    public PhotonView photonView;
 }
 
 public class PhotonStream
@@ -73,10 +71,8 @@ public class PhotonStream
 /// <summary>An RPC sent to players other than this client: the server only records it.</summary>
 public class SentRpc
 {
-    public int viewID;
     public string methodName;
     public PhotonPlayer target;
-    public object[] parameters;
 }
 
 public static class PhotonNetwork
@@ -186,7 +182,6 @@ public static class PhotonNetwork
                 IsOpen = roomOptions.IsOpen
             };
             rooms.Add(created);
-            Notify(b => b.OnCreatedRoom());
             Enter(created);
         });
     }
@@ -275,7 +270,7 @@ public static class PhotonNetwork
             view.ownerId = ownerId;
             view.instantiationData = data;
         }
-        go.SendMessage("OnPhotonInstantiate", new PhotonMessageInfo { sender = player, photonView = view });
+        go.SendMessage("OnPhotonInstantiate", new PhotonMessageInfo());
         return go;
     }
 
@@ -294,7 +289,7 @@ public static class PhotonNetwork
         foreach (PhotonPlayer other in otherPlayers)
         {
             if (target != PhotonTargets.MasterClient)
-                sentRpcs.Add(new SentRpc { viewID = view.viewID, methodName = methodName, target = other, parameters = parameters });
+                sentRpcs.Add(new SentRpc { methodName = methodName, target = other });
         }
         if (local)
             Execute(view, methodName, parameters);
@@ -305,7 +300,7 @@ public static class PhotonNetwork
         if (target.IsLocal)
             Execute(view, methodName, parameters);
         else
-            sentRpcs.Add(new SentRpc { viewID = view.viewID, methodName = methodName, target = target, parameters = parameters });
+            sentRpcs.Add(new SentRpc { methodName = methodName, target = target });
     }
 
     /// <summary>Calls the [PunRPC] method of that name on each script of the view's object.</summary>

@@ -15,8 +15,6 @@ public class PhotonView : Photon.MonoBehaviour
         get { return (ownerId != 0 && ownerId == PhotonNetwork.player.ID) || (ownerId == 0 && PhotonNetwork.isMasterClient); }
     }
 
-    public PhotonPlayer owner { get { return PhotonNetwork.playerList.FirstOrDefault(p => p.ID == ownerId); } }
-
     /// <summary>The in-process server grants the request at once.</summary>
     public void RequestOwnership()
     {
@@ -45,7 +43,6 @@ namespace Photon
     {
         public virtual void OnConnectedToMaster() { }
         public virtual void OnJoinedLobby() { }
-        public virtual void OnCreatedRoom() { }
         public virtual void OnJoinedRoom() { }
         public virtual void OnLeftRoom() { }
         public virtual void OnPhotonRandomJoinFailed(object[] codeAndMsg) { }

@@ -11,14 +11,13 @@ namespace Services
         public static bool hasRewardedVideo = true;
 
         public static int interstitialsShown { get; private set; }
-        public static int rewardedVideosShown { get; private set; }
 
         static AdNetwork()
         {
             Engine.AddResetHook(() =>
             {
                 hasRewardedVideo = true;
-                interstitialsShown = rewardedVideosShown = 0;
+                interstitialsShown = 0;
             });
         }
 
@@ -33,7 +32,6 @@ namespace Services
         {
             if (!hasRewardedVideo)
                 return false;
-            rewardedVideosShown++;
             Debug.Log("Ad network: rewarded video shown");
             if (onWatched != null)
                 onWatched();

@@ -12,7 +12,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        public static float frameRate = 60f;
+        const float frameRate = 60f;
 
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();

@@ -115,8 +115,6 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public static bool queriesHitTriggers = true;
-
         class Contact
         {
             public Collider a, b;
@@ -129,7 +127,7 @@ namespace UnityEngine
 
         static IEnumerable<Collider> Colliders()
         {
-            return Object.FindObjectsOfType<Collider>().Where(c => c.IsQueryable && (queriesHitTriggers || !c.isTrigger));
+            return Object.FindObjectsOfType<Collider>().Where(c => c.IsQueryable);
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = -1)

@@ -109,7 +109,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5;
         public float aspect = 16f / 9f;
 
@@ -135,10 +134,6 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
     }
 
     public class Animator : Behaviour
@@ -167,16 +162,16 @@ namespace UnityEngine
         public bool loop;
         public bool playOnAwake = true;
         public AudioRolloffMode rolloffMode;
-        public bool isPlaying { get; private set; }
         public AudioClip lastPlayed { get; private set; }
 
         public void Play()
         {
-            isPlaying = true;
             Record(clip);
         }
 
-        public void Stop() { isPlaying = false; }
+        public void Stop()
+        {
+        }
 
         public void PlayOneShot(AudioClip oneShot) { Record(oneShot); }
 

@@ -89,20 +89,17 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static readonly List<string> messages = new List<string>();
         public static readonly List<string> errors = new List<string>();
 
         /// <summary>Whether messages are also written to standard output (the host's console).</summary>
         public static bool echo = true;
 
         public static void Log(object message) { Write(Convert.ToString(message), false); }
-        public static void LogWarning(object message) { Write("Warning: " + message, false); }
         public static void LogError(object message) { Write("Error: " + message, true); }
         public static void LogException(Exception e) { Write("Exception: " + e, true); }
 
         static void Write(string text, bool isError)
         {
-            messages.Add(text);
             if (isError)
                 errors.Add(text);
             if (echo)
@@ -111,7 +108,6 @@ namespace UnityEngine
 
         internal static void Clear()
         {
-            messages.Clear();
             errors.Clear();
         }
     }

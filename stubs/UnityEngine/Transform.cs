@@ -84,8 +84,6 @@ namespace UnityEngine
 
         public Vector3 localPosition { get { return localPositionValue; } set { localPositionValue = value; } }
 
-        public Quaternion localRotation { get { return localRotationValue; } set { localRotationValue = value; } }
-
         public Vector3 localScale { get { return localScaleValue; } set { localScaleValue = value; } }
 
         public Vector3 localEulerAngles { get { return localRotationValue.eulerAngles; } set { localRotationValue = Quaternion.Euler(value); } }

@@ -59,7 +59,7 @@ namespace UnityEngine.UI
             }
         }
 
-        /// <summary>Turning on the only toggle of a group that may not be all off leaves it on.</summary>
+        /// <summary>Turning off the only toggle that is on in its group leaves it on.</summary>
         public bool isOn
         {
             get { return m_IsOn; }
@@ -70,7 +70,7 @@ namespace UnityEngine.UI
                 m_IsOn = value;
                 if (m_Group != null && m_Group.isActiveAndEnabled && isActiveAndEnabled)
                 {
-                    if (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff))
+                    if (m_IsOn || !m_Group.AnyTogglesOn())
                     {
                         m_IsOn = true;
                         m_Group.NotifyToggleOn(this);
@@ -95,7 +95,6 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : UIBehaviour
     {
-        public bool allowSwitchOff;
         readonly List<Toggle> toggles = new List<Toggle>();
 
         internal void Register(Toggle toggle)
