@@ -36,13 +36,25 @@ public static class Controller
 
     #region Settings
 
-    public static Constants.Quality GetQuality() { return (Constants.Quality)KTPlayerPrefs.GetInt("Quality"); }
+    public static Constants.Quality GetQuality()
+    {
+        return (Constants.Quality)KTPlayerPrefs.GetInt("Quality");
+    }
 
-    public static void SetQuality(Constants.Quality quality) { KTPlayerPrefs.SetInt("Quality", (int)quality); }
+    public static void SetQuality(Constants.Quality quality)
+    {
+        KTPlayerPrefs.SetInt("Quality", (int)quality);
+    }
 
-    public static float GetSFXValue() { return PlayerPrefs.GetFloat("SFXVolume", 1f); }
+    public static float GetSFXValue()
+    {
+        return PlayerPrefs.GetFloat("SFXVolume", 1f);
+    }
 
-    public static float GetMusicValue() { return PlayerPrefs.GetFloat("MusicVolume", 1f); }
+    public static float GetMusicValue()
+    {
+        return PlayerPrefs.GetFloat("MusicVolume", 1f);
+    }
 
     public static string GetUserName()
     {
@@ -53,15 +65,24 @@ public static class Controller
     /// <summary>
     /// Roaming is free play; the adventure and battle types belong to older modes.
     /// </summary>
-    public static Constants.GameType GetGameType() { return Constants.GameType.kGameTypeFreePlay; }
+    public static Constants.GameType GetGameType()
+    {
+        return Constants.GameType.kGameTypeFreePlay;
+    }
 
     #endregion
 
     #region Points and levels
 
-    public static int GetCurrency() { return KTPlayerPrefs.GetInt("Currency"); }
+    public static int GetCurrency()
+    {
+        return KTPlayerPrefs.GetInt("Currency");
+    }
 
-    public static int GetTotalCurrency() { return KTPlayerPrefs.GetInt("TotalCurrency"); }
+    public static int GetTotalCurrency()
+    {
+        return KTPlayerPrefs.GetInt("TotalCurrency");
+    }
 
     /// <summary>
     /// Adds points to spend; a gain also raises the total that sets the level, spending does not
@@ -86,61 +107,124 @@ public static class Controller
         return level;
     }
 
-    static int LevelStart(int level) { return levelStep * level * (level - 1); }
+    static int LevelStart(int level)
+    {
+        return levelStep * level * (level - 1);
+    }
 
-    public static int GetCurrentLevelValue() { return LevelStart(GetLevel()); }
+    public static int GetCurrentLevelValue()
+    {
+        return LevelStart(GetLevel());
+    }
 
-    public static int GetNextLevelValue() { return LevelStart(GetLevel() + 1); }
+    public static int GetNextLevelValue()
+    {
+        return LevelStart(GetLevel() + 1);
+    }
 
     /// <summary>
     /// The player's health: 100, and 10 more for each level above the first.
     /// </summary>
-    public static int GetStrength() { return baseStrength + 10 * (GetLevel() - 1); }
+    public static int GetStrength()
+    {
+        return baseStrength + 10 * (GetLevel() - 1);
+    }
 
     #endregion
 
     #region Character looks
 
-    public static int GetTextureIndex(int character) { return KTPlayerPrefs.GetInt("TextureIndex" + character); }
+    public static int GetTextureIndex(int character)
+    {
+        return KTPlayerPrefs.GetInt("TextureIndex" + character);
+    }
 
-    public static void SetTextureIndex(int character, int index) { KTPlayerPrefs.SetInt("TextureIndex" + character, index); }
+    public static void SetTextureIndex(int character, int index)
+    {
+        KTPlayerPrefs.SetInt("TextureIndex" + character, index);
+    }
 
     /// <summary>
     /// Index 0 of every list is owned from the start.
     /// </summary>
-    public static bool IsTexturePurchased(int character, int index) { return IsOwned("Texture" + character + "_", index); }
+    public static bool IsTexturePurchased(int character, int index)
+    {
+        return IsOwned("Texture" + character + "_", index);
+    }
 
-    public static void PurchaseTexture(int character, int index) { Own("Texture" + character + "_", index); }
+    public static void PurchaseTexture(int character, int index)
+    {
+        Own("Texture" + character + "_", index);
+    }
 
-    public static int GetTatooIndex(int character) { return KTPlayerPrefs.GetInt("TatooIndex" + character); }
+    public static int GetTatooIndex(int character)
+    {
+        return KTPlayerPrefs.GetInt("TatooIndex" + character);
+    }
 
-    public static void SetTatooIndex(int character, int index) { KTPlayerPrefs.SetInt("TatooIndex" + character, index); }
+    public static void SetTatooIndex(int character, int index)
+    {
+        KTPlayerPrefs.SetInt("TatooIndex" + character, index);
+    }
 
-    public static bool IsTatooPurchased(int character, int index) { return IsOwned("Tatoo" + character + "_", index); }
+    public static bool IsTatooPurchased(int character, int index)
+    {
+        return IsOwned("Tatoo" + character + "_", index);
+    }
 
-    public static void PurchaseTatoo(int character, int index) { Own("Tatoo" + character + "_", index); }
+    public static void PurchaseTatoo(int character, int index)
+    {
+        Own("Tatoo" + character + "_", index);
+    }
 
-    public static bool IsTatooCrafted(int index) { return IsOwned("TatooCrafted", index); }
+    public static bool IsTatooCrafted(int index)
+    {
+        return IsOwned("TatooCrafted", index);
+    }
 
-    public static int GetCallSoundIndex() { return KTPlayerPrefs.GetInt("CallSoundIndex"); }
+    public static int GetCallSoundIndex()
+    {
+        return KTPlayerPrefs.GetInt("CallSoundIndex");
+    }
 
-    public static void SetCallSoundIndex(int index) { KTPlayerPrefs.SetInt("CallSoundIndex", index); }
+    public static void SetCallSoundIndex(int index)
+    {
+        KTPlayerPrefs.SetInt("CallSoundIndex", index);
+    }
 
-    public static bool IsCallSoundPurchased(int index) { return IsOwned("CallSound", index); }
+    public static bool IsCallSoundPurchased(int index)
+    {
+        return IsOwned("CallSound", index);
+    }
 
-    public static void PurchaseCallSound(int index) { Own("CallSound", index); }
+    public static void PurchaseCallSound(int index)
+    {
+        Own("CallSound", index);
+    }
 
-    static bool IsOwned(string item, int index) { return index == 0 || KTPlayerPrefs.GetInt("Purchased" + item + index) != 0; }
+    static bool IsOwned(string item, int index)
+    {
+        return index == 0 || KTPlayerPrefs.GetInt("Purchased" + item + index) != 0;
+    }
 
-    static void Own(string item, int index) { KTPlayerPrefs.SetInt("Purchased" + item + index, 1); }
+    static void Own(string item, int index)
+    {
+        KTPlayerPrefs.SetInt("Purchased" + item + index, 1);
+    }
 
     #endregion
 
     #region Family
 
-    public static bool IsFamilyMemberUnlocked(int member) { return KTPlayerPrefs.GetInt("FamilyUnlocked" + member) != 0; }
+    public static bool IsFamilyMemberUnlocked(int member)
+    {
+        return KTPlayerPrefs.GetInt("FamilyUnlocked" + member) != 0;
+    }
 
-    public static bool IsFamilyFriend(int member) { return KTPlayerPrefs.GetInt("FamilyFriend" + member) != 0; }
+    public static bool IsFamilyFriend(int member)
+    {
+        return KTPlayerPrefs.GetInt("FamilyFriend" + member) != 0;
+    }
 
     /// <summary>
     /// A parent that became family is unlocked in the editor and counts as a friend.
@@ -155,13 +239,25 @@ public static class Controller
 
     #region Tasks
 
-    public static bool IsTaskCompleted(int task) { return KTPlayerPrefs.GetInt("Task" + task) != 0; }
+    public static bool IsTaskCompleted(int task)
+    {
+        return KTPlayerPrefs.GetInt("Task" + task) != 0;
+    }
 
-    public static void CompleteTask(int task) { KTPlayerPrefs.SetInt("Task" + task, 1); }
+    public static void CompleteTask(int task)
+    {
+        KTPlayerPrefs.SetInt("Task" + task, 1);
+    }
 
-    public static bool IsMiniTaskCompleted(int task, int miniTask) { return KTPlayerPrefs.GetInt("MiniTask" + task + "_" + miniTask) != 0; }
+    public static bool IsMiniTaskCompleted(int task, int miniTask)
+    {
+        return KTPlayerPrefs.GetInt("MiniTask" + task + "_" + miniTask) != 0;
+    }
 
-    public static void CompleteMiniTask(int task, int miniTask) { KTPlayerPrefs.SetInt("MiniTask" + task + "_" + miniTask, 1); }
+    public static void CompleteMiniTask(int task, int miniTask)
+    {
+        KTPlayerPrefs.SetInt("MiniTask" + task + "_" + miniTask, 1);
+    }
 
     #endregion
 
@@ -172,7 +268,10 @@ public static class Controller
     /// <summary>
     /// Records a boss, super boss or enemy clan of the given kind as defeated.
     /// </summary>
-    public static void SetEnemyDefeated(Constants.EnemyType kind, Constants.EnemyBossType boss) { KTPlayerPrefs.SetInt(kind + "Defeated" + boss, 1); }
+    public static void SetEnemyDefeated(Constants.EnemyType kind, Constants.EnemyBossType boss)
+    {
+        KTPlayerPrefs.SetInt(kind + "Defeated" + boss, 1);
+    }
 
     static bool AreAllDefeated(Constants.EnemyType kind)
     {
@@ -186,11 +285,20 @@ public static class Controller
         return true;
     }
 
-    public static bool AreAllBossesDefeated() { return AreAllDefeated(Constants.EnemyType.kEnemyBoss); }
+    public static bool AreAllBossesDefeated()
+    {
+        return AreAllDefeated(Constants.EnemyType.kEnemyBoss);
+    }
 
-    public static bool AreAllSuperBossesDefeated() { return AreAllDefeated(Constants.EnemyType.kEnemySuperBoss); }
+    public static bool AreAllSuperBossesDefeated()
+    {
+        return AreAllDefeated(Constants.EnemyType.kEnemySuperBoss);
+    }
 
-    public static bool AreAllEnemyClansDefeated() { return AreAllDefeated(Constants.EnemyType.kEnemyClan); }
+    public static bool AreAllEnemyClansDefeated()
+    {
+        return AreAllDefeated(Constants.EnemyType.kEnemyClan);
+    }
 
     /// <summary>
     /// Clears every defeat and every unlock.
@@ -207,24 +315,42 @@ public static class Controller
         }
     }
 
-    public static void SetUnlockBoss(Constants.EnemyBossType boss) { KTPlayerPrefs.SetInt("BossUnlocked" + boss, 1); }
+    public static void SetUnlockBoss(Constants.EnemyBossType boss)
+    {
+        KTPlayerPrefs.SetInt("BossUnlocked" + boss, 1);
+    }
 
     #endregion
 
     #region Adventures, rewards and ads
 
-    public static void UnlockAdventure(int adventure) { KTPlayerPrefs.SetInt("AdventureUnlocked" + adventure, 1); }
+    public static void UnlockAdventure(int adventure)
+    {
+        KTPlayerPrefs.SetInt("AdventureUnlocked" + adventure, 1);
+    }
 
-    public static void SetAventureStars(int adventure, int stars) { KTPlayerPrefs.SetInt("AdventureStars" + adventure, stars); }
+    public static void SetAventureStars(int adventure, int stars)
+    {
+        KTPlayerPrefs.SetInt("AdventureStars" + adventure, stars);
+    }
 
     /// <summary>
     /// The points for the next rewarded video: 1000, 2000 up to 5000, then 1000 again.
     /// </summary>
-    public static int GetRewardVideoValue() { return 1000 * (1 + KTPlayerPrefs.GetInt("RewardVideoCount") % 5); }
+    public static int GetRewardVideoValue()
+    {
+        return 1000 * (1 + KTPlayerPrefs.GetInt("RewardVideoCount") % 5);
+    }
 
-    public static void UpdateRewardVideoValue() { KTPlayerPrefs.SetInt("RewardVideoCount", KTPlayerPrefs.GetInt("RewardVideoCount") + 1); }
+    public static void UpdateRewardVideoValue()
+    {
+        KTPlayerPrefs.SetInt("RewardVideoCount", KTPlayerPrefs.GetInt("RewardVideoCount") + 1);
+    }
 
-    public static void UpdateRestartCount() { KTPlayerPrefs.SetInt("RestartCount", KTPlayerPrefs.GetInt("RestartCount") + 1); }
+    public static void UpdateRestartCount()
+    {
+        KTPlayerPrefs.SetInt("RestartCount", KTPlayerPrefs.GetInt("RestartCount") + 1);
+    }
 
     /// <summary>
     /// The tips are given in turn: each call returns the next index below count.
@@ -236,9 +362,15 @@ public static class Controller
         return index;
     }
 
-    public static void PurchaseRemoveAds() { KTPlayerPrefs.SetInt("AdsRemoved", 1); }
+    public static void PurchaseRemoveAds()
+    {
+        KTPlayerPrefs.SetInt("AdsRemoved", 1);
+    }
 
-    public static bool AreAdsRemoved() { return KTPlayerPrefs.GetInt("AdsRemoved") != 0; }
+    public static bool AreAdsRemoved()
+    {
+        return KTPlayerPrefs.GetInt("AdsRemoved") != 0;
+    }
 
     #endregion
 }

@@ -46,7 +46,7 @@ public class Enemy : MonoBehaviour
 
     public bool IsAlive { get { return State != Constants.EnemyState.kEnemyDead && State != Constants.EnemyState.kEnemyEaten; } }
 
-    EnemyActions Actions { get { return GetComponent<EnemyActions>() ?? gameObject.AddComponent<EnemyActions>(); } }
+    EnemyActions Actions { get { return GetComponent<EnemyActions>() ? GetComponent<EnemyActions>() : gameObject.AddComponent<EnemyActions>(); } }
 
     /// <summary>
     /// The distance on the ground, leaving height out.

@@ -6,47 +6,47 @@ using UnityEngine;
 /// </summary>
 public class EnemyActions : MonoBehaviour
 {
-    Enemy enemy { get { return GetComponent<Enemy>(); } }
+    Enemy Enemy { get { return GetComponent<Enemy>(); } }
 
     public void Provoked(KTPlayer player, bool isForced)
     {
-        if (!enemy.IsAlive || player == null)
+        if (!Enemy.IsAlive || player == null)
         {
             return;
         }
-        enemy.target = player;
-        enemy.isForcedProvoke = isForced;
-        enemy.State = Constants.EnemyState.kEnemyRunning;
-        enemy.EnableComponents(true, true);
-        enemy.Animate("Run");
+        Enemy.target = player;
+        Enemy.isForcedProvoke = isForced;
+        Enemy.State = Constants.EnemyState.kEnemyRunning;
+        Enemy.EnableComponents(true, true);
+        Enemy.Animate("Run");
     }
 
     public void Attack()
     {
-        if (enemy.IsAlive)
+        if (Enemy.IsAlive)
         {
-            enemy.State = Constants.EnemyState.kEnemyAttacking;
-            enemy.Animate("Attack");
+            Enemy.State = Constants.EnemyState.kEnemyAttacking;
+            Enemy.Animate("Attack");
         }
     }
 
     public void EndAttack()
     {
-        if (enemy.State == Constants.EnemyState.kEnemyAttacking)
+        if (Enemy.State == Constants.EnemyState.kEnemyAttacking)
         {
-            enemy.State = Constants.EnemyState.kEnemyRunning;
-            enemy.Animate("Run");
+            Enemy.State = Constants.EnemyState.kEnemyRunning;
+            Enemy.Animate("Run");
         }
     }
 
     public void BecomeSafe()
     {
-        if (enemy.IsAlive)
+        if (Enemy.IsAlive)
         {
-            enemy.target = null;
-            enemy.State = Constants.EnemyState.kEnemyFree;
-            enemy.EnableComponents(false, false);
-            enemy.PlayIdleAnimation();
+            Enemy.target = null;
+            Enemy.State = Constants.EnemyState.kEnemyFree;
+            Enemy.EnableComponents(false, false);
+            Enemy.PlayIdleAnimation();
         }
     }
 
@@ -57,16 +57,16 @@ public class EnemyActions : MonoBehaviour
     /// </summary>
     public bool ApplyDamage(int damage, bool isLocalPlayer)
     {
-        if (!enemy.IsAlive)
+        if (!Enemy.IsAlive)
         {
             return false;
         }
-        enemy.health -= damage;
-        if (enemy.health > 0)
+        Enemy.health -= damage;
+        if (Enemy.health > 0)
         {
             return false;
         }
-        enemy.health = 0;
+        Enemy.health = 0;
         // Offered before the enemy counts as dead: NetworkEnemy offers eating only on a live one.
         if (GetComponent<NetworkEnemy>())
         {
@@ -76,35 +76,35 @@ public class EnemyActions : MonoBehaviour
         {
             GetComponent<EnemyEatTransform>().SetCanBeEaten(true);
         }
-        enemy.State = Constants.EnemyState.kEnemyDead;
-        enemy.EnableComponents(false, false);
-        enemy.Animate("Die");
+        Enemy.State = Constants.EnemyState.kEnemyDead;
+        Enemy.EnableComponents(false, false);
+        Enemy.Animate("Die");
         if (isLocalPlayer)
         {
             Reward();
         }
-        enemy.NotifyDeath();
-        GameController.SharedController().ReduceEnemies(enemy);
+        Enemy.NotifyDeath();
+        GameController.SharedController().ReduceEnemies(Enemy);
         return true;
     }
 
     void Reward()
     {
         GameController controller = GameController.SharedController();
-        Controller.UpdateCurrency(enemy.rewardValue);
-        controller.UpdateData(enemy.rewardValue, enemy.enemyType);
-        switch (enemy.enemyType)
+        Controller.UpdateCurrency(Enemy.rewardValue);
+        controller.UpdateData(Enemy.rewardValue, Enemy.enemyType);
+        switch (Enemy.enemyType)
         {
             case Constants.EnemyType.kEnemyBoss:
-                Controller.SetEnemyDefeated(enemy.enemyType, enemy.bossType);
+                Controller.SetEnemyDefeated(Enemy.enemyType, Enemy.bossType);
                 controller.ShowBossAlert();
                 break;
             case Constants.EnemyType.kEnemySuperBoss:
-                Controller.SetEnemyDefeated(enemy.enemyType, enemy.bossType);
+                Controller.SetEnemyDefeated(Enemy.enemyType, Enemy.bossType);
                 controller.ShowSuperBossAlert();
                 break;
             case Constants.EnemyType.kEnemyClan:
-                Controller.SetEnemyDefeated(enemy.enemyType, enemy.bossType);
+                Controller.SetEnemyDefeated(Enemy.enemyType, Enemy.bossType);
                 controller.ShowEnemyClanAlert();
                 break;
             default:
@@ -121,7 +121,7 @@ public class EnemyActions : MonoBehaviour
     /// </summary>
     public void Remove(bool isEaten)
     {
-        enemy.State = isEaten ? Constants.EnemyState.kEnemyEaten : Constants.EnemyState.kEnemyDead;
+        Enemy.State = isEaten ? Constants.EnemyState.kEnemyEaten : Constants.EnemyState.kEnemyDead;
         if (GetComponent<bl_MiniMapItem>())
         {
             GetComponent<bl_MiniMapItem>().DestroyItem(true);

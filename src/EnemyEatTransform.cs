@@ -13,13 +13,25 @@ public class EnemyEatTransform : MonoBehaviour
         this.canBeEaten = canBeEaten;
     }
 
-    void OnTriggerStay(Collider other) { Offer(other.gameObject); }
+    void OnTriggerStay(Collider other)
+    {
+        Offer(other.gameObject);
+    }
 
-    void OnCollisionStay(Collision other) { Offer(other.gameObject); }
+    void OnCollisionStay(Collision other)
+    {
+        Offer(other.gameObject);
+    }
 
-    void OnTriggerExit(Collider other) { Withdraw(other.gameObject); }
+    void OnTriggerExit(Collider other)
+    {
+        Withdraw(other.gameObject);
+    }
 
-    void OnCollisionExit(Collision other) { Withdraw(other.gameObject); }
+    void OnCollisionExit(Collision other)
+    {
+        Withdraw(other.gameObject);
+    }
 
     void Offer(GameObject other)
     {

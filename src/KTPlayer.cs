@@ -43,7 +43,7 @@ public class KTPlayer : MonoBehaviour
 
     public Constants.PlayerState State { get { return state; } set { state = value; } }
 
-    GameUI gameUI { get { return GameController.SharedController().uiController.uIHandler.gameUI; } }
+    GameUI GameUI { get { return GameController.SharedController().uiController.uIHandler.gameUI; } }
 
     bool IsDead { get { return state == Constants.PlayerState.kPlayerDead; } }
 
@@ -75,7 +75,7 @@ public class KTPlayer : MonoBehaviour
     {
         if (isDrinking)
         {
-            gameUI.thirstSlider.IncrementSliderValue(drinkRate * Time.deltaTime);
+            GameUI.thirstSlider.IncrementSliderValue(drinkRate * Time.deltaTime);
         }
         if (state != Constants.PlayerState.kPlayerIdle && state != Constants.PlayerState.kPlayerRunning)
         {
@@ -93,7 +93,7 @@ public class KTPlayer : MonoBehaviour
         if (isDoubleRunning)
         {
             // Stamina drains while double running; an empty bar ends it.
-            if (gameUI.DepleteStaminaBar())
+            if (GameUI.DepleteStaminaBar())
             {
                 speed *= doubleRunFactor;
             }
@@ -115,13 +115,25 @@ public class KTPlayer : MonoBehaviour
         }
     }
 
-    void OnTriggerEnter(Collider other) { Touch(other.gameObject); }
+    void OnTriggerEnter(Collider other)
+    {
+        Touch(other.gameObject);
+    }
 
-    void OnCollisionEnter(Collision other) { Touch(other.gameObject); }
+    void OnCollisionEnter(Collision other)
+    {
+        Touch(other.gameObject);
+    }
 
-    void OnTriggerExit(Collider other) { Untouch(other.gameObject); }
+    void OnTriggerExit(Collider other)
+    {
+        Untouch(other.gameObject);
+    }
 
-    void OnCollisionExit(Collision other) { Untouch(other.gameObject); }
+    void OnCollisionExit(Collision other)
+    {
+        Untouch(other.gameObject);
+    }
 
     #endregion
 
@@ -141,14 +153,14 @@ public class KTPlayer : MonoBehaviour
         if (water)
         {
             nearbyWater = water;
-            gameUI.ShowDrinkButton(true);
+            GameUI.ShowDrinkButton(true);
         }
         Food food = other.GetComponent<Food>();
         if (food && food != carriedFood)
         {
             nearbyFood = food;
-            gameUI.ShowEatButton(true);
-            gameUI.ShowPickUpButton(carriedFood == null);
+            GameUI.ShowEatButton(true);
+            GameUI.ShowPickUpButton(carriedFood == null);
         }
         if (other.GetComponent<SurpriseObject>())
         {
@@ -169,14 +181,14 @@ public class KTPlayer : MonoBehaviour
         if (nearbyWater && other == nearbyWater.gameObject)
         {
             // Hiding the drink button also ends the drink.
-            gameUI.ShowDrinkButton(false);
+            GameUI.ShowDrinkButton(false);
             nearbyWater = null;
         }
         if (nearbyFood && other == nearbyFood.gameObject)
         {
             nearbyFood = null;
-            gameUI.ShowEatButton(false);
-            gameUI.ShowPickUpButton(false);
+            GameUI.ShowEatButton(false);
+            GameUI.ShowPickUpButton(false);
         }
     }
 
@@ -253,10 +265,10 @@ public class KTPlayer : MonoBehaviour
         {
             return;
         }
-        if (preparedMushroom != mushroom || !gameUI.eatButton.gameObject.activeSelf)
+        if (preparedMushroom != mushroom || !GameUI.eatButton.gameObject.activeSelf)
         {
             preparedMushroom = mushroom;
-            gameUI.ShowEatButton(true);
+            GameUI.ShowEatButton(true);
         }
     }
 
@@ -298,9 +310,9 @@ public class KTPlayer : MonoBehaviour
                 Destroy(eaten.gameObject);
             }
             controller.uiController.RefillHunger();
-            gameUI.ShowPickUpButton(false);
+            GameUI.ShowPickUpButton(false);
         }
-        gameUI.ShowEatButton(false);
+        GameUI.ShowEatButton(false);
     }
 
     public void SetEatingEnemyBeEaten(bool canBeEaten)
@@ -390,8 +402,8 @@ public class KTPlayer : MonoBehaviour
             transform.position = spawnPoints[Random.Range(0, spawnPoints.Length)].transform.position + new Vector3(0f, 2f, 0f);
         }
         GameController.SharedController().uiController.InitializeHealth(Controller.GetStrength());
-        gameUI.thirstSlider.Init(1);
-        gameUI.hungerSlider.Init(1);
+        GameUI.thirstSlider.Init(1);
+        GameUI.hungerSlider.Init(1);
         if (GetComponent<NetworkCharacter>())
         {
             GetComponent<NetworkCharacter>().Respawned();
@@ -492,7 +504,7 @@ public class KTPlayer : MonoBehaviour
         }
         if (familyMembers.Any(member => member.gameObject.activeSelf))
         {
-            gameUI.EnableCallButton();
+            GameUI.EnableCallButton();
         }
     }
 
@@ -535,17 +547,35 @@ public class KTPlayer : MonoBehaviour
         isInvincible = false;
     }
 
-    public void ThrowIceBall() { HarmEnemies(transform.TransformPoint(Vector3.forward * 10f), 10f, 30); }
+    public void ThrowIceBall()
+    {
+        HarmEnemies(transform.TransformPoint(Vector3.forward * 10f), 10f, 30);
+    }
 
-    public void ThrowFireball() { HarmEnemies(transform.TransformPoint(Vector3.forward * 10f), 10f, 50); }
+    public void ThrowFireball()
+    {
+        HarmEnemies(transform.TransformPoint(Vector3.forward * 10f), 10f, 50);
+    }
 
-    public void ApplyThunderbolt() { HarmEnemies(transform.position, 30f, 60); }
+    public void ApplyThunderbolt()
+    {
+        HarmEnemies(transform.position, 30f, 60);
+    }
 
-    public void ApplyPoison() { HarmEnemies(transform.position, 20f, 40); }
+    public void ApplyPoison()
+    {
+        HarmEnemies(transform.position, 20f, 40);
+    }
 
-    public void ApplyPlasma() { HarmEnemies(transform.TransformPoint(Vector3.forward * 15f), 15f, 70); }
+    public void ApplyPlasma()
+    {
+        HarmEnemies(transform.TransformPoint(Vector3.forward * 15f), 15f, 70);
+    }
 
-    public void ApplySuper() { HarmEnemies(transform.position, 40f, 100); }
+    public void ApplySuper()
+    {
+        HarmEnemies(transform.position, 40f, 100);
+    }
 
     public void ApplyHealth()
     {

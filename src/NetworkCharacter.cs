@@ -14,7 +14,7 @@ public class NetworkCharacter : Photon.MonoBehaviour
     int kills;
     int shownHealth = -1;
 
-    UIController uiController { get { return GameController.SharedController().uiController; } }
+    UIController UIController { get { return GameController.SharedController().uiController; } }
 
     void OnPhotonInstantiate(PhotonMessageInfo info)
     {
@@ -26,12 +26,12 @@ public class NetworkCharacter : Photon.MonoBehaviour
         playerName = (string)data[3];
         userId = (string)data[4];
         GetComponent<NetworkHealth>().Init(strength);
-        uiController.SetPlayerScore(userId, playerName, score);
+        UIController.SetPlayerScore(userId, playerName, score);
         if (photonView.isMine)
         {
             // The HUD's meters are hooked for this match, with health from the strength sent.
-            uiController.uIHandler.gameUI.Init();
-            uiController.InitializeHealth(strength);
+            UIController.uIHandler.gameUI.Init();
+            UIController.InitializeHealth(strength);
         }
     }
 
@@ -44,7 +44,7 @@ public class NetworkCharacter : Photon.MonoBehaviour
         {
             return;
         }
-        int health = (int)uiController.uIHandler.gameUI.healthSlider.CurrentValue;
+        int health = (int)UIController.uIHandler.gameUI.healthSlider.CurrentValue;
         if (health != shownHealth)
         {
             photonView.RPC("SetHealth", PhotonTargets.All, health);
@@ -72,10 +72,10 @@ public class NetworkCharacter : Photon.MonoBehaviour
         bool reachedKills = kills < PhotonMatchMaker.maxPlayerKills && newKills >= PhotonMatchMaker.maxPlayerKills;
         score = newScore;
         kills = newKills;
-        uiController.SetPlayerScore(userId, playerName, score);
+        UIController.SetPlayerScore(userId, playerName, score);
         if (photonView.isMine)
         {
-            uiController.uIHandler.gameUI.UpdateScore(score);
+            UIController.uIHandler.gameUI.UpdateScore(score);
         }
         if (reachedKills)
         {

@@ -78,37 +78,85 @@ public class SoundManager : MonoBehaviour
 
     #region Effects
 
-    public void PlayBattleStartSound() { PlayEffect(battleStartClip); }
+    public void PlayBattleStartSound()
+    {
+        PlayEffect(battleStartClip);
+    }
 
-    public void PlayBossSound() { PlayEffect(bossClip); }
+    public void PlayBossSound()
+    {
+        PlayEffect(bossClip);
+    }
 
-    public void PlayButtonClickSound() { PlayEffect(buttonClickClip); }
+    public void PlayButtonClickSound()
+    {
+        PlayEffect(buttonClickClip);
+    }
 
-    public void PlayCubPlaySound() { PlayEffect(cubPlayClip); }
+    public void PlayCubPlaySound()
+    {
+        PlayEffect(cubPlayClip);
+    }
 
-    public void PlayGameOverSound() { PlayEffect(gameOverClip); }
+    public void PlayGameOverSound()
+    {
+        PlayEffect(gameOverClip);
+    }
 
-    public void PlayGameWonSound() { PlayEffect(gameWonClip); }
+    public void PlayGameWonSound()
+    {
+        PlayEffect(gameWonClip);
+    }
 
-    public void PlayHealthRechargeSound() { PlayEffect(healthRechargeClip); }
+    public void PlayHealthRechargeSound()
+    {
+        PlayEffect(healthRechargeClip);
+    }
 
-    public void PlayLevelUpSound() { PlayEffect(levelUpClip); }
+    public void PlayLevelUpSound()
+    {
+        PlayEffect(levelUpClip);
+    }
 
-    public void PlayLowEnergySound() { PlayEffect(lowEnergyClip); }
+    public void PlayLowEnergySound()
+    {
+        PlayEffect(lowEnergyClip);
+    }
 
-    public void PlayMagicPurchaseSound() { PlayEffect(magicPurchaseClip); }
+    public void PlayMagicPurchaseSound()
+    {
+        PlayEffect(magicPurchaseClip);
+    }
 
-    public void PlayMultiplayerGameOverSound(bool won) { PlayEffect(won ? multiplayerWonClip : multiplayerLostClip); }
+    public void PlayMultiplayerGameOverSound(bool won)
+    {
+        PlayEffect(won ? multiplayerWonClip : multiplayerLostClip);
+    }
 
-    public void PlayMushroomSound() { PlayEffect(mushroomClip); }
+    public void PlayMushroomSound()
+    {
+        PlayEffect(mushroomClip);
+    }
 
-    public void PlayNewItemPurchaseSound() { PlayEffect(newItemPurchaseClip); }
+    public void PlayNewItemPurchaseSound()
+    {
+        PlayEffect(newItemPurchaseClip);
+    }
 
-    public void PlayTaskSound(AudioClip clip) { PlayEffect(clip); }
+    public void PlayTaskSound(AudioClip clip)
+    {
+        PlayEffect(clip);
+    }
 
-    public void PlayTouchQuestionMarkSound() { PlayEffect(touchQuestionMarkClip); }
+    public void PlayTouchQuestionMarkSound()
+    {
+        PlayEffect(touchQuestionMarkClip);
+    }
 
-    public void PlayWizardSound() { PlayEffect(wizardClip); }
+    public void PlayWizardSound()
+    {
+        PlayEffect(wizardClip);
+    }
 
     /// <summary>
     /// The call sound chosen in the character editor.

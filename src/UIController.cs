@@ -19,53 +19,101 @@ public class UIController : MonoBehaviour
 
     readonly Dictionary<string, PlayerScore> scores = new Dictionary<string, PlayerScore>();
 
-    GameUI gameUI { get { return uIHandler.gameUI; } }
+    GameUI GameUI { get { return uIHandler.gameUI; } }
 
-    MenuUI menuUI { get { return uIHandler.menuUI; } }
+    MenuUI MenuUI { get { return uIHandler.menuUI; } }
 
-    public ChatUIPanel chatPanel { get { return gameUI.chatPanel; } }
+    public ChatUIPanel chatPanel { get { return GameUI.chatPanel; } }
 
-    public Button chatButton { get { return gameUI.chatButton; } }
+    public Button chatButton { get { return GameUI.chatButton; } }
 
     #region Game UI
 
-    public void RefillHealth() { gameUI.RefillHealth(); }
+    public void RefillHealth()
+    {
+        GameUI.RefillHealth();
+    }
 
-    public void RefillWater() { gameUI.RefillWater(); }
+    public void RefillWater()
+    {
+        GameUI.RefillWater();
+    }
 
-    public void RefillHunger() { gameUI.RefillHunger(); }
+    public void RefillHunger()
+    {
+        GameUI.RefillHunger();
+    }
 
-    public void RefillStamina() { gameUI.RefillStamina(); }
+    public void RefillStamina()
+    {
+        GameUI.RefillStamina();
+    }
 
-    public void HealPlayerHealth(float healVal) { gameUI.HealPlayerHealth(healVal); }
+    public void HealPlayerHealth(float healVal)
+    {
+        GameUI.HealPlayerHealth(healVal);
+    }
 
-    public void DepleteHunger() { gameUI.DepleteHunger(); }
+    public void DepleteHunger()
+    {
+        GameUI.DepleteHunger();
+    }
 
-    public void ShowEatButton(bool show) { gameUI.ShowEatButton(show); }
+    public void ShowEatButton(bool show)
+    {
+        GameUI.ShowEatButton(show);
+    }
 
-    public void InitializeHealth(int health) { gameUI.InitializeHealth(health); }
+    public void InitializeHealth(int health)
+    {
+        GameUI.InitializeHealth(health);
+    }
 
-    public void UpdateGameplayCurrencyText(int collectedCurrency) { gameUI.UpdateGameplayCurrencyText(collectedCurrency); }
+    public void UpdateGameplayCurrencyText(int collectedCurrency)
+    {
+        GameUI.UpdateGameplayCurrencyText(collectedCurrency);
+    }
 
-    public void UpdateGameplayLevel() { gameUI.UpdateGamePlayLevel(); }
+    public void UpdateGameplayLevel()
+    {
+        GameUI.UpdateGamePlayLevel();
+    }
 
-    public void SetupScoreText() { gameUI.SetupScoreText(); }
+    public void SetupScoreText()
+    {
+        GameUI.SetupScoreText();
+    }
 
-    public void SetupChatItems(bool isChatAvailable) { gameUI.SetupChatItems(isChatAvailable); }
+    public void SetupChatItems(bool isChatAvailable)
+    {
+        GameUI.SetupChatItems(isChatAvailable);
+    }
 
-    public void EnableGameQuitButton() { gameUI.EnableGameQuitButton(); }
+    public void EnableGameQuitButton()
+    {
+        GameUI.EnableGameQuitButton();
+    }
 
-    public void DisableGameQuitButton() { gameUI.DisableGameQuitButton(); }
+    public void DisableGameQuitButton()
+    {
+        GameUI.DisableGameQuitButton();
+    }
 
     public void EnableGameUI()
     {
-        gameUI.gameObject.SetActive(true);
-        gameUI.inGameMiniMapCanvasObj.SetActive(true);
+        GameUI.gameObject.SetActive(true);
+        GameUI.inGameMiniMapCanvasObj.SetActive(true);
     }
 
-    public void DisableGameUI() { gameUI.gameObject.SetActive(false); }
+    public void DisableGameUI()
+    {
+        GameUI.gameObject.SetActive(false);
+    }
 
-    public void UpdateGameUI() { gameUI.UpdateUI(); }
+    public void UpdateGameUI()
+    {
+        GameUI.UpdateUI();
+    }
 
     /// <summary>
     /// Hides the HUD and shows the game-over panel.
@@ -79,56 +127,107 @@ public class UIController : MonoBehaviour
     /// <summary>
     /// Surprises give spells free: one more of the spell in the store MagicSpellButton keeps.
     /// </summary>
-    public void PurchaseFireball(bool free) { AddMagicSpell(MagicType.kFireball); }
+    public void PurchaseFireball(bool free)
+    {
+        AddMagicSpell(MagicType.kFireball);
+    }
 
-    public void PurchaseIceBall(bool free) { AddMagicSpell(MagicType.kIceBall); }
+    public void PurchaseIceBall(bool free)
+    {
+        AddMagicSpell(MagicType.kIceBall);
+    }
 
-    public void PurchaseInvicibility(bool free) { AddMagicSpell(MagicType.kInvincibility); }
+    public void PurchaseInvicibility(bool free)
+    {
+        AddMagicSpell(MagicType.kInvincibility);
+    }
 
-    public void PurchaseLightening(bool free) { AddMagicSpell(MagicType.kLightening); }
+    public void PurchaseLightening(bool free)
+    {
+        AddMagicSpell(MagicType.kLightening);
+    }
 
     void AddMagicSpell(MagicType magicType)
     {
         MagicSpellButton.PurchaseMagicSpell(magicType, 1);
-        gameUI.UpdateUI();
+        GameUI.UpdateUI();
     }
 
     #endregion
 
     #region Message panel
 
-    public void SetMessageText(string text) { gameUI.messagesPanel.messageText.text = text; }
+    public void SetMessageText(string text)
+    {
+        GameUI.messagesPanel.messageText.text = text;
+    }
 
-    public void ShowMessageText() { gameUI.messagesPanel.messageText.gameObject.SetActive(true); }
+    public void ShowMessageText()
+    {
+        GameUI.messagesPanel.messageText.gameObject.SetActive(true);
+    }
 
-    public void HideMessageText() { gameUI.messagesPanel.messageText.gameObject.SetActive(false); }
+    public void HideMessageText()
+    {
+        GameUI.messagesPanel.messageText.gameObject.SetActive(false);
+    }
 
-    public void SetHelpText(string text) { gameUI.messagesPanel.helpText.text = text; }
+    public void SetHelpText(string text)
+    {
+        GameUI.messagesPanel.helpText.text = text;
+    }
 
-    public void ShowHelpText() { gameUI.messagesPanel.helpText.gameObject.SetActive(true); }
+    public void ShowHelpText()
+    {
+        GameUI.messagesPanel.helpText.gameObject.SetActive(true);
+    }
 
-    public void HideHelpText() { gameUI.messagesPanel.helpText.gameObject.SetActive(false); }
+    public void HideHelpText()
+    {
+        GameUI.messagesPanel.helpText.gameObject.SetActive(false);
+    }
 
-    public void HideInstructionsText() { gameUI.messagesPanel.instructionsText.gameObject.SetActive(false); }
+    public void HideInstructionsText()
+    {
+        GameUI.messagesPanel.instructionsText.gameObject.SetActive(false);
+    }
 
-    public void HideAdText() { gameUI.messagesPanel.adText.gameObject.SetActive(false); }
+    public void HideAdText()
+    {
+        GameUI.messagesPanel.adText.gameObject.SetActive(false);
+    }
 
     #endregion
 
     #region Menu
 
-    public void DisableMenuUI() { menuUI.gameObject.SetActive(false); }
+    public void DisableMenuUI()
+    {
+        MenuUI.gameObject.SetActive(false);
+    }
 
-    public void UpdateMenuUI() { menuUI.UpdateUI(); }
+    public void UpdateMenuUI()
+    {
+        MenuUI.UpdateUI();
+    }
 
     /// <summary>
     /// The volumes are kept in PlayerPrefs; this writes them out.
     /// </summary>
-    public void PersistSoundValues() { PlayerPrefs.Save(); }
+    public void PersistSoundValues()
+    {
+        PlayerPrefs.Save();
+    }
 
-    public void HidePopup() { menuUI.HidePopup(); }
+    public void HidePopup()
+    {
+        MenuUI.HidePopup();
+    }
 
-    public void ShowLowCurrencyPopup() { menuUI.ShowPopup("没有足够的点数购买此物品", menuUI.HidePopup, true); }
+    public void ShowLowCurrencyPopup()
+    {
+        MenuUI.ShowPopup("没有足够的点数购买此物品", MenuUI.HidePopup, true);
+    }
 
     #endregion
 
@@ -157,7 +256,7 @@ public class UIController : MonoBehaviour
 
     void UpdateLeaderboard()
     {
-        gameUI.leaderboardText.text = string.Join("\n", scores.Values.OrderByDescending(s => s.score).Select(s => s.name + ": " + s.score));
+        GameUI.leaderboardText.text = string.Join("\n", scores.Values.OrderByDescending(s => s.score).Select(s => s.name + ": " + s.score));
     }
 
     #endregion
