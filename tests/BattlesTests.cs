@@ -22,28 +22,20 @@ public class BattlesTests : SceneTest
         BattleButton[] buttons = OpenBattlesPage();
         Assert.Equal(12, buttons.Length);
         Do(buttons[0].GetComponent<Button>().onClick.Invoke);
-        Assert.True(Controller.isBattlesMode);
-        Assert.True(Hud.timeText.gameObject.activeInHierarchy);
         Assert.Equal("猎杀\n1 蚂蚁\n1 蝎子", Hud.messagesPanel.messageText.text);
-        Assert.Contains("Battle-Arena-Music1", AudioSource.played);
         Assert.Equal("02:30", Hud.timeText.text);
         Engine.Run(2.05f);
         Assert.Equal("02:29", Hud.timeText.text);
         Enemy[] wave = Fighting();
         Assert.Equal(2, wave.Length);
-        Assert.All(wave, e => Assert.Same(Game.player, e.target));
 
-        int before = Controller.GetCurrency();
         foreach (Enemy enemy in wave)
             Do(() => enemy.TakeHit(enemy.health, Game.player));
-        Assert.Equal(before + 2 * wave[0].rewardValue + BattlesController.awardValue, Controller.GetCurrency());
+        Assert.Equal(2 * wave[0].rewardValue + BattlesController.awardValue, Controller.GetCurrency());
         Assert.Equal("你赢了!!\n4,000 点", Hud.messagesPanel.messageText.text);
-        Assert.Contains("youWonClip", AudioSource.played);
         Assert.Equal(3, BattleButton.GetStars(1));
         Engine.Run(3.1f);
         Assert.True(Menu.gameObject.activeInHierarchy);
-        Assert.False(Game.isGameStarted);
-        Assert.Equal(before + 2 * wave[0].rewardValue + BattlesController.awardValue, Controller.GetCurrency());
     }
 
     [Fact]

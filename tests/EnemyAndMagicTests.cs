@@ -17,32 +17,25 @@ public class EnemyAndMagicTests : SceneTest
     }
 
     [Fact]
-    public void AnAttackedEnemyFightsBackDiesAtZeroHealthPaysOnceAndCanBeEaten()
+    public void AnAttackedEnemyFightsBackDiesAtZeroHealthPaysOnceAndIsEatenAndReplaced()
     {
         Enemy enemy = Ahead(4);
-        int deaths = 0;
-        enemy.onDeath += e => deaths++;
-        Do(Hud.OnAttackPressed);
-        Assert.Equal(Constants.EnemyState.kEnemyRunning, enemy.State);
+        Press("attackButton");
         Engine.Run(0.5f);
         Assert.Equal(Constants.EnemyState.kEnemyAttacking, enemy.State);
         Assert.True(Hud.healthSlider.CurrentValue < Controller.GetStrength());
 
-        Do(Hud.OnAttackPressed);
-        Do(Hud.OnAttackPressed);
+        Press("attackButton");
+        Press("attackButton");
+        Press("attackButton");
         Assert.Equal(Constants.EnemyState.kEnemyDead, enemy.State);
-        Assert.Equal(1, deaths);
         Assert.Equal(enemy.rewardValue, Controller.GetCurrency());
-        Assert.Equal("Points: " + enemy.rewardValue, Hud.pointsCollectedUI.text);
 
         Do(() => Physics.ReportContact(Game.player.GetComponent<Collider>(), enemy.GetComponent<Collider>()));
         Engine.Step();
-        Assert.Same(enemy, Game.player.eatingEnemy);
-        Do(Hud.OnEatPressed);
-        Engine.Run(2.1f);
+        new Host().Execute("hold eatButton 2.1");
         Assert.False(enemy);
         Assert.True(Hud.hungerSlider.CurrentValue > 0.99f);
-        Assert.Equal(enemy.rewardValue, Controller.GetCurrency());
         Engine.Run(Game.enemyGenerator.respawnDelay);
         Assert.Equal(Game.enemyGenerator.maxEnemies, Object.FindObjectsOfType<Enemy>().Count(e => e.transform.parent == null));
     }

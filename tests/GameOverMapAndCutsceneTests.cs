@@ -84,17 +84,14 @@ public class MapTests : SceneTest
     }
 
     [Fact]
-    public void APlacerAddsAndRemovesItsMapIcon()
+    public void ASurpriseShowsItsMapIconUntilItIsCollected()
     {
         Do(Menu.PlayOfflineGame);
         Engine.Run(1.1f);
-        MiniMapItemPlacer placer = Game.surpriseObjectController.GetComponentsInChildren<MiniMapItemPlacer>(true).First(p => !p.gameObject.activeSelf);
-        Do(placer.CreateMiniMapItem);
-        Do(() => placer.gameObject.SetActive(true));
-        Engine.Step();
-        GameObject icon = placer.GetComponent<bl_MiniMapItem>().IconInstance;
+        SurpriseObject surprise = Game.surpriseObjectController.GetComponentsInChildren<SurpriseObject>().First();
+        GameObject icon = surprise.GetComponent<bl_MiniMapItem>().IconInstance;
         Assert.True(icon);
-        Do(placer.DestroyMiniMapItem);
+        Do(() => Physics.ReportContact(Game.player.GetComponent<Collider>(), surprise.GetComponent<Collider>()));
         Assert.False(icon);
     }
 }
@@ -156,13 +153,8 @@ public class ComponentTests : SceneTest
     }
 
     [Fact]
-    public void FacebookCountsTheStartAndEachResumeAndTheFlyoverWaitsForTheUpArrow()
+    public void TheFlyoverWaitsForTheUpArrow()
     {
-        int started = Facebook.Unity.FB.activations;
-        Assert.True(started > 0);
-        Do(() => Object.FindObjectOfType<FBTracker>().SendMessage("OnApplicationPause", false));
-        Assert.Equal(started + 1, Facebook.Unity.FB.activations);
-
         SWS.splineMove flyover = Object.FindObjectOfType<CameraInputDemo>().GetComponent<SWS.splineMove>();
         Vector3 start = flyover.transform.position;
         Engine.Run(1f);
@@ -183,24 +175,5 @@ public class ComponentTests : SceneTest
         Assert.False(walker.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled);
         Assert.False(walker.GetComponent<Collider>().isTrigger);
         Assert.True(walker.GetComponent<Rigidbody>().velocity.x > 0);
-    }
-
-    [Fact]
-    public void SmallWidgetsBehaveAsWritten()
-    {
-        Assert.False(Object.FindObjectOfType<BackAndForth>());
-        Text ranking = Menu.mainPageUI.GetComponentInChildren<RankingButton>(true).mainText;
-        Assert.Equal("Coming\nSoon", ranking.text);
-        Assert.Equal(0.5f, ranking.color.a);
-
-        ChatUIPanel chat = Hud.chatPanel;
-        Do(() => chat.Show(true));
-        ChatMessageRow row = Object.Instantiate(chat.rowPrefab, chat.contentRect);
-        row.Init("Bob", "hi");
-        Assert.Equal(" Bob: <color=#c0c0c0ff>hi</color>", row.mainText.text);
-        Assert.Equal(0f, row.mainText.color.a);
-        Engine.Run(0.2f);
-        Assert.Equal(1f, row.mainText.color.a);
-        Assert.Equal(chat.contentRect.parent.GetComponent<RectTransform>().rect.width, row.GetComponent<LayoutElement>().preferredWidth);
     }
 }

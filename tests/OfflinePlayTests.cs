@@ -25,11 +25,15 @@ public class OfflinePlayTests : SceneTest
     }
 
     [Fact]
-    public void AttackAndJumpDoNothingBeforeTheGameStarts()
+    public void AJoystickDragBehindTheMenuDoesNotMoveThePlayerAfterResuming()
     {
-        Do(Hud.OnAttackPressed);
-        Do(Hud.OnJumpPressed);
-        Assert.Empty(Debug.errors);
+        Press("playOfflineButton");
+        Press("menuButton");
+        new Host().Execute("drag 0 1");
+        new Host().Execute("release");
+        Press("resumeButton");
+        Engine.Run(1f);
+        Assert.Equal(Vector3.zero, Game.player.transform.position);
     }
 
     [Fact]

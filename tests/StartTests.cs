@@ -13,5 +13,7 @@ public class StartTests : SceneTest
         Assert.False(Hud.gameObject.activeInHierarchy);
         Assert.Equal(Constants.GameState.kGameStatePaused, Game.GameState);
         Assert.Equal(0f, Time.timeScale);
+        Assert.Equal("Coming\nSoon", Menu.mainPageUI.GetComponentInChildren<RankingButton>().mainText.text);
+        Assert.False(Find<UnityEngine.UI.Button>("rankingButton").interactable);
     }
 }

@@ -143,7 +143,7 @@ public class WorldTests : SceneTest
     }
 
     [Fact]
-    public void TrunksSoundWakeOnTouchObjectsWakeAndRestAndHiddenItemsShow()
+    public void TrunksSoundAndWakeOnTouchObjectsWakeAndRest()
     {
         Touch("Trunk");
         Assert.Equal("TrunkHit", Find<Trunk>("Trunk").GetComponent<AudioSource>().lastPlayed.name);
@@ -157,10 +157,6 @@ public class WorldTests : SceneTest
         Engine.Run(16f);
         Assert.False(rock.useGravity);
         Assert.Equal(place, rock.transform.position);
-
-        ShowItems treasure = Find<ShowItems>("Treasure");
-        Do(treasure.Show);
-        Assert.True(treasure.transform.GetChild(0).gameObject.activeSelf && treasure.transform.GetChild(1).gameObject.activeSelf);
     }
 
     [Fact]

@@ -12,8 +12,7 @@ namespace CinemaDirector
         public event Action CutsceneFinished;
 
         float runningTime;
-
-        public bool isPlaying { get; private set; }
+        bool isPlaying;
 
         public void Play()
         {

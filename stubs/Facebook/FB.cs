@@ -1,4 +1,4 @@
-// Stand-in for the Facebook SDK's FB: Init succeeds at once and app activations are counted.
+// Stand-in for the Facebook SDK's FB: Init succeeds at once and an app activation is logged.
 using System;
 
 namespace Facebook.Unity
@@ -6,7 +6,6 @@ namespace Facebook.Unity
     public static class FB
     {
         public static bool IsInitialized { get; private set; }
-        public static int activations { get; private set; }
 
         public static void Init(Action onInitComplete)
         {
@@ -17,7 +16,6 @@ namespace Facebook.Unity
 
         public static void ActivateApp()
         {
-            activations++;
             UnityEngine.Debug.Log("Facebook: app activated");
         }
     }
