@@ -610,7 +610,7 @@ public class KTPlayer : MonoBehaviour
     /// <summary>
     /// The player's own renderers: the family members beside it wear their own looks.
     /// </summary>
-    Renderer[] BodyRenderers()
+    public Renderer[] BodyRenderers()
     {
         Renderer[] members = familyMembers.SelectMany(member => member.myRenderer).ToArray();
         return GetComponentsInChildren<SkinnedMeshRenderer>(true).Where(r => !members.Contains(r)).ToArray();

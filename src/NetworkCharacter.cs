@@ -19,7 +19,7 @@ public class NetworkCharacter : Photon.MonoBehaviour
     void OnPhotonInstantiate(PhotonMessageInfo info)
     {
         object[] data = photonView.instantiationData;
-        Renderer[] renderers = GetComponentsInChildren<SkinnedMeshRenderer>(true);
+        Renderer[] renderers = GetComponent<KTPlayer>().BodyRenderers();
         KTPlayer.SetSkin(renderers, (int)data[0]);
         KTPlayer.SetTatoo(renderers, (int)data[1]);
         strength = (int)data[2];
