@@ -64,11 +64,18 @@ public class Food : MonoBehaviour
     }
 
     /// <summary>
-    /// Restores physics, then snaps the item to the first surface below a point 10 units above it;
+    /// Snaps the item to the first surface below a point 10 units above it, then restores physics;
     /// with no hit the position stays as it is.
     /// </summary>
     public void Drop()
     {
+        RaycastHit hitInfo;
+        Vector3 initial = transform.position + new Vector3(0, 10, 0);
+        if (Physics.Raycast(initial, Vector3.down, out hitInfo, Mathf.Infinity))
+        {
+            transform.position = hitInfo.point;
+        }
+
         if (mySphereCollider)
         {
             mySphereCollider.enabled = true;
@@ -82,13 +89,6 @@ public class Food : MonoBehaviour
         if (myRigidbody)
         {
             myRigidbody.isKinematic = false;
-        }
-
-        RaycastHit hitInfo;
-        Vector3 initial = transform.position + new Vector3(0, 10, 0);
-        if (Physics.Raycast(initial, Vector3.down, out hitInfo, Mathf.Infinity))
-        {
-            transform.position = hitInfo.point;
         }
     }
 

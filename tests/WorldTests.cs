@@ -50,6 +50,7 @@ public class WorldTests : SceneTest
         Do(Hud.OnDropDownPressed);
         Assert.NotEqual(Game.player.transform, meat.transform.parent);
         Assert.True(meat.GetComponent<Collider>().enabled && !meat.GetComponent<Rigidbody>().isKinematic);
+        Assert.Equal(0f, meat.transform.position.y);
 
         Do(() => Hud.hungerSlider.DecrementSliderValue(0.3f));
         Touch("Meat_1");
