@@ -750,7 +750,7 @@ public class GameController : MonoBehaviour {
 	}
 
 	public void ChangeQuality(bool reScaleUI) {
-		if (Controller.GetQuality() != Constants.Quality.kQualityLow) {
+		if (Controller.GetQuality() == Constants.Quality.kQualityLow) {
 			shadowsLight.shadows = LightShadows.None;
 		} else {
 			shadowsLight.shadows = LightShadows.Soft;

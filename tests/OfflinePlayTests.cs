@@ -137,9 +137,9 @@ public class OfflinePlayTests : SceneTest
         Assert.True(quality.mediumToggle.isOn);
         Do(() => quality.lowToggle.isOn = true);
         Assert.Equal(Constants.Quality.kQualityLow, Controller.GetQuality());
-        Assert.Equal(LightShadows.Soft, Game.shadowsLight.shadows);
-        Do(() => quality.highToggle.isOn = true);
         Assert.Equal(LightShadows.None, Game.shadowsLight.shadows);
+        Do(() => quality.highToggle.isOn = true);
+        Assert.Equal(LightShadows.Soft, Game.shadowsLight.shadows);
         Assert.True(quality.highToggle.isOn && !quality.lowToggle.isOn);
     }
 }
