@@ -493,8 +493,9 @@ public class GameUI : BaseUIPanel
     }
 
     /// <summary>
-    /// Showing resets the bar, so an old partial fill never carries over to new food; hiding clears
-    /// the hold so UpdateEatBar stops filling.
+    /// Showing resets the bar, so an old partial fill never carries over to new food; hiding while
+    /// held releases the hold, since a hidden button gets no release: the eat ends and the enemy can
+    /// be eaten again.
     /// </summary>
     public void ShowEatButton(bool show)
     {
@@ -504,9 +505,9 @@ public class GameUI : BaseUIPanel
             {
                 eatProgressBar.fillAmount = 0;
             }
-            else
+            else if (isEatButtonPressed)
             {
-                isEatButtonPressed = false;
+                EatButtonReleased();
             }
             eatButton.gameObject.SetActive(show);
         }

@@ -43,7 +43,9 @@ public class WorldTests : SceneTest
         meat.transform.position = new Vector3(0, 5, 2);
         Touch("Meat_1");
         Assert.True(Hud.pickUpButton.gameObject.activeSelf);
+        Do(Hud.OnEatPressed);
         Do(Hud.OnPickUpPressed);
+        Assert.Equal(Constants.PlayerState.kPlayerIdle, Game.player.State);
         Assert.True(Hud.dropButton.gameObject.activeSelf);
         Assert.Equal(Game.player.transform, meat.transform.parent);
         Assert.False(meat.GetComponent<Collider>().enabled);
