@@ -126,9 +126,10 @@ public class NetworkEnemy : Photon.MonoBehaviour
 	private void Provoked(bool isForced, int viewId)
 	{
 		this.CheckToSetupReferences();
-        // Find returns null if the player's view has not been created on this client yet.
+        // Find returns null if the player's view has not been created on this client yet, or the
+        // player has left; the enemy is then not provoked here.
         PhotonView photonView = PhotonView.Find(viewId);
-        KTPlayer get_player = photonView.GetComponent<KTPlayer>();
+        KTPlayer get_player = photonView ? photonView.GetComponent<KTPlayer>() : null;
 		this.enemyActions.Provoked(get_player, isForced);
 	}
 

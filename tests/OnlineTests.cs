@@ -131,6 +131,10 @@ public class OnlineTests : SceneTest
         Engine.Step();
         Assert.True(PhotonNetwork.room.IsOpen);
         Assert.Equal("Player: 0", Hud.leaderboardText.text);
+        Enemy enemy = Object.FindObjectOfType<Enemy>();
+        Do(() => enemy.GetComponent<PhotonView>().RPC("Provoked", PhotonTargets.All, false, 999));
+        Assert.Empty(Debug.errors);
+        Assert.NotEqual(Constants.EnemyState.kEnemyRunning, enemy.State);
     }
 
     [Fact]
