@@ -122,9 +122,13 @@ public class PhotonMatchMaker : Photon.PunBehaviour
 		{
 			text = "玩家";
 		}
-        this.matchMakerPopup.Show("加入游戏。等待 " + num + text + "!");
-		this.matchMakerPopup.ShowLeaveButton(true);
-		this.matchMakerPopup.ShowCloseButton(false);
+		// A join during a running match shows no waiting popup over the game.
+		if (!this.isGameInProgress)
+		{
+			this.matchMakerPopup.Show("加入游戏。等待 " + num + text + "!");
+			this.matchMakerPopup.ShowLeaveButton(true);
+			this.matchMakerPopup.ShowCloseButton(false);
+		}
 		// Closes the room once it holds six players, so no one else can join.
 		if (playerCount == 6)
 		{
@@ -135,7 +139,7 @@ public class PhotonMatchMaker : Photon.PunBehaviour
 
 	private void StartGame(bool isMe)
 	{
-		// Runs only for the joining client; other players' joins just refresh the waiting text.
+		// Runs only for the joining client; other players' joins only count toward a full room.
 		if (!isMe)
 		{
 			return;

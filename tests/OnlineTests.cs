@@ -122,7 +122,7 @@ public class OnlineTests : SceneTest
         Matched();
         PhotonPlayer bob = PhotonNetwork.AddSimulatedPlayer("Bob");
         Engine.Step();
-        Assert.Equal("加入游戏。等待 4玩家!", popup.statusText.text);
+        Assert.False(popup.IsVisible());
         Assert.Contains(PhotonNetwork.sentRpcs, r => r.target == bob && r.methodName == "UpdateStateProperties");
         Assert.Contains(PhotonNetwork.sentRpcs, r => r.target == bob && r.methodName == "SetScore");
         Do(() => Game.uiController.SetPlayerScore(bob.UserId, "Bob", 300));
