@@ -151,7 +151,7 @@ public class WakeOnTouch : MonoBehaviour {
 		transform.rotation = originalRotation;
 
 		Rigidbody rigidBody = GetComponent<Rigidbody>();
-		rigidBody.isKinematic = false;
+		rigidBody.isKinematic = true;
 		rigidBody.useGravity = false;
 		activated = false;
 		// Sleeps the body after restoring the pose so it rests until touched again.

@@ -159,6 +159,7 @@ public class WorldTests : SceneTest
         Do(() => Game.player.transform.position = new Vector3(0, 0, 300));
         Engine.Run(16f);
         Assert.False(rock.useGravity);
+        Assert.True(rock.isKinematic);
         Assert.Equal(place, rock.transform.position);
     }
 
