@@ -32,7 +32,7 @@ public class BattlesController : MonoBehaviour
     private int totalEnemiesToKill;
     /// <summary>
     /// Unsubscribes from the camera event and stops the timer and pending waves so nothing fires on
-    /// a destroyed object.
+    /// a destroyed object; the battle music goes with it.
     /// </summary>
     private void OnDestroy()
     {
@@ -40,6 +40,7 @@ public class BattlesController : MonoBehaviour
             Camera.main.GetComponent<KTCamera>().onCameraRotationComplete -= CameraRotationComplete;
 
         CancelInvoke();
+        Destroy(backgroundSource);
     }
 
     /// <summary>
@@ -227,6 +228,7 @@ public class BattlesController : MonoBehaviour
         PlayTempSource(youWonClip);
         BattleButton.SetStars(lastLevelNumber, 3);
         CancelInvoke();
+        Destroy(backgroundSource);
     }
 
     /// <summary>
@@ -312,6 +314,7 @@ public class BattlesController : MonoBehaviour
     public void GameOver()
     {
         CancelInvoke();
+        Destroy(backgroundSource);
     }
 }
 

@@ -34,6 +34,7 @@ public class BattlesTests : SceneTest
         Assert.Equal(2 * wave[0].rewardValue + BattlesController.awardValue, Controller.GetCurrency());
         Assert.Equal("你赢了!!\n4,000 点", Hud.messagesPanel.messageText.text);
         Assert.Equal(3, BattleButton.GetStars(1));
+        Assert.DoesNotContain(Camera.main.GetComponents<AudioSource>(), source => source.loop);
         Engine.Run(3.1f);
         Assert.True(Menu.gameObject.activeInHierarchy);
     }
@@ -77,6 +78,7 @@ public class BattlesTests : SceneTest
         Engine.Run(4.1f);
         Assert.Equal("对不起，你没时间了", Hud.messagesPanel.messageText.text);
         Assert.Contains("outOfTimeClip", AudioSource.played);
+        Assert.DoesNotContain(Camera.main.GetComponents<AudioSource>(), source => source.loop);
         Assert.Equal(0, BattleButton.GetStars(1));
         Engine.Run(3f);
         Assert.True(Menu.gameObject.activeInHierarchy);
