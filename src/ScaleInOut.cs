@@ -25,7 +25,7 @@ public class ScaleInOut : MonoBehaviour {
         var sequence = DOTween.Sequence();
         sequence.Append(transform.DOScale(Vector3.one * secondScale, duration));
         sequence.Append(transform.DOScale(Vector3.one * initialScale, duration));
-        sequence.SetEase(Ease.Linear).SetLoops(-1);
+        sequence.SetEase(Ease.Linear).SetLoops(-1).SetTarget(transform);
 
     }
 

@@ -189,5 +189,9 @@ public class ScoresPageTests : SceneTest
         Do(() => Find<UnityEngine.UI.Toggle>("scoresToggle").isOn = true);
         Assert.Equal("100", scoring.lastScoreText.text);
         Assert.False(scoring.newScoreText.gameObject.activeSelf);
+        Vector3 scale = scoring.newScoreText.transform.localScale;
+        Do(Menu.PlayOfflineGame);
+        Engine.Run(0.1f);
+        Assert.Equal(scale, scoring.newScoreText.transform.localScale);
     }
 }

@@ -133,14 +133,10 @@ namespace DG.Tweening
         public Sequence Insert(float atPosition, Tween t)
         {
             t.isSequenced = true;
-            if (target == null)
-                target = t.target;
             children.Add(new KeyValuePair<float, Tween>(atPosition + t.delay, t));
             duration = Math.Max(duration, atPosition + t.delay + t.duration);
             return this;
         }
-
-        internal bool Contains(object target) { return children.Any(c => c.Value.target == target || (c.Value is Sequence && ((Sequence)c.Value).Contains(target))); }
 
         internal override void Startup() { }
 
@@ -175,7 +171,7 @@ namespace DG.Tweening
 
         public static int Kill(object targetOrId, bool complete = false)
         {
-            List<Tween> matching = tweens.Where(t => !t.isKilled && (t.target == targetOrId || (t is Sequence && ((Sequence)t).Contains(targetOrId)))).ToList();
+            List<Tween> matching = tweens.Where(t => !t.isKilled && t.target == targetOrId).ToList();
             foreach (Tween t in matching)
                 t.Kill(complete);
             return matching.Count;
@@ -210,6 +206,9 @@ namespace DG.Tweening
         public static T SetLoops<T>(this T t, int loops) where T : Tween { t.loops = loops; return t; }
 
         public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
+
+        /// <summary>A sequence has no target of its own; this gives it one for Kill and DOKill.</summary>
+        public static T SetTarget<T>(this T t, object target) where T : Tween { t.target = target; return t; }
 
         /// <summary>True: the tween runs on unscaled time and goes on while the game is paused.</summary>
         public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { t.isUnscaled = isIndependentUpdate; return t; }
