@@ -99,12 +99,9 @@ public class CharacterEditor : MonoBehaviour {
 
             callSounds = Resources.LoadAll<AudioClip>("Sounds/Call").OrderBy(t => int.Parse(t.name.Replace("Player-Call-Sound_", string.Empty))).ToArray();
             isInitiallyPopuplated = true;
-        }
 
-        // The parent's starting rotation is captured once, so every reopening starts from the same
-        // facing, undoing the spin from Update.
-        if (characterInitialAngles == Vector3.zero)
-        {
+            // The parent's starting rotation is captured once, so every reopening starts from the
+            // same facing, undoing the spin from Update.
             characterInitialAngles = characterAnimator.transform.parent.eulerAngles;
         }
 
@@ -112,10 +109,9 @@ public class CharacterEditor : MonoBehaviour {
         characterAnimator.enabled = true;
         characterAnimator.SetTrigger("Idle");
 
-        // These arrays are sized by the number of skins and tattoos but indexed by character, so
-        // they need at least as many items as there are characters (up to five).
-        charactersTextureIndexes = new int[mats.Length];
-        charactersTatooIndexes = new int[tatooTextures.Length];
+        // One entry for each of the five characters: main, mate, family, family_2 and offspring.
+        charactersTextureIndexes = new int[5];
+        charactersTatooIndexes = new int[5];
         for (int i = 0; i < charactersTextureIndexes.Length; i++)
         {
             charactersTextureIndexes[i] = Controller.GetTextureIndex(i);
@@ -134,7 +130,7 @@ public class CharacterEditor : MonoBehaviour {
         UpdateCurrencyText();
         // Every pass writes the whole renderer set, so only the last index applied stays visible
         // until the type toggle below sets the current character's look.
-        for (int i = 0; i < mats.Length; i++)
+        for (int i = 0; i < charactersTextureIndexes.Length; i++)
         {
             SetMaterial(mats[charactersTextureIndexes[i]]);
         }
