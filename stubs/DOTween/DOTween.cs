@@ -39,6 +39,8 @@ namespace DG.Tweening
 
         internal abstract void Startup();
 
+        internal virtual bool TargetDestroyed { get { return target is UnityEngine.Object && (UnityEngine.Object)target == null; } }
+
         internal abstract void Apply(float position);
 
         /// <summary>Moves to a position on the timeline, firing OnComplete when the last loop ends.</summary>
@@ -64,7 +66,7 @@ namespace DG.Tweening
         {
             if (isKilled || isPaused || isComplete)
                 return;
-            if (target is UnityEngine.Object && (UnityEngine.Object)target == null)
+            if (TargetDestroyed)
             {
                 isKilled = true;
                 return;
@@ -139,6 +141,9 @@ namespace DG.Tweening
         }
 
         internal override void Startup() { }
+
+        /// <summary>As with DOTween's safe mode, a sequence dies with the target of any of its tweens.</summary>
+        internal override bool TargetDestroyed { get { return base.TargetDestroyed || children.Any(c => c.Value.TargetDestroyed); } }
 
         internal override void Apply(float position)
         {
