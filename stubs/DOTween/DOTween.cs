@@ -117,7 +117,7 @@ namespace DG.Tweening
 
         internal override void Apply(float position)
         {
-            if (target is UnityEngine.Object && (UnityEngine.Object)target == null)
+            if (TargetDestroyed)
                 return;
             setter(duration <= 0 ? 1 : position / duration);
         }
