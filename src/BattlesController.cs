@@ -148,8 +148,6 @@ public class BattlesController : MonoBehaviour
 
             string[] englishNames = new string[] { "Ant", "Scorpion", "Bee", "Butterfly", "Spider", "Phrynus", "Flying Monster", "Wasp" };
             string[] chineseNames = new string[] { "蚂蚁", "蝎子", "蜜蜂", "蝴蝶", "蜘蛛", "螃蟹", "飞行怪物", "黄蜂" };
-            string midString = message;
-
             UI.MyAdsManager.Instance.LogError("提示:" + ToSentence(collection.name));
             // Names not in the list map to an empty string, leaving only the count on that line.
             for (int j = 0; j < englishNames.Length; j++)
@@ -161,7 +159,7 @@ public class BattlesController : MonoBehaviour
             }
             UI.MyAdsManager.Instance.LogError("提示:" + ToSentence(name));
 
-            message = midString + "\n" + collection.Count + " " + ToSentence(name);
+            message = message + "\n" + collection.Count + " " + ToSentence(name);
             // This field is only ever added to, so a second Init on the same object adds the new
             // level's enemies to the old total.
             totalEnemiesToKill += collection.Count;
@@ -188,12 +186,11 @@ public class BattlesController : MonoBehaviour
     ///<summary>
     ///转换字符串中所有大写字母前加空格
     ///</summary>
-    private string ToSentence(string Input)  //转换字符串中所有大写字母前加空格
+    private string ToSentence(string input)
     {
-        string str = Input;
         // For example, "FlyingMonster" becomes "Flying Monster"; the first character never gets a
         // space.
-        return new string(str.SelectMany((c, i) => i > 0 && char.IsUpper(c) ? new[] { ' ', c } : new[] { c }).ToArray());
+        return new string(input.SelectMany((c, i) => i > 0 && char.IsUpper(c) ? new[] { ' ', c } : new[] { c }).ToArray());
     }
 
     /// <summary>
@@ -243,9 +240,9 @@ public class BattlesController : MonoBehaviour
             PlayTempSource(enemiesInComingClip);
             // Six offsets behind the player, shuffled per wave; more than six enemies in one wave
             // would index past the end.
-            Vector3[] gen = new Vector3[6] { new Vector3(0.2f, 0, -1), new Vector3(-0.2f, 0, -1), new Vector3(0.4f, 0, -1), new Vector3(-0.4f, 0, -1), new Vector3(0.6f, 0, -1), new Vector3(-0.6f, 0, -1) };
-            System.Random rnd = new System.Random();
-            gen = gen.OrderBy(x => rnd.Next()).ToArray();
+            Vector3[] offsets = new Vector3[6] { new Vector3(0.2f, 0, -1), new Vector3(-0.2f, 0, -1), new Vector3(0.4f, 0, -1), new Vector3(-0.4f, 0, -1), new Vector3(0.6f, 0, -1), new Vector3(-0.6f, 0, -1) };
+            System.Random random = new System.Random();
+            offsets = offsets.OrderBy(x => random.Next()).ToArray();
             int indexCount = 0;
 
             for (int i = 0; i < currentWaveGroup.waves[currentWaveIndex].enemyDatas.Length; i++)
@@ -257,7 +254,7 @@ public class BattlesController : MonoBehaviour
                     var newEnemy = Instantiate(prefab, transform.parent);
                     
                     newEnemy.transform.localScale = prefab.transform.localScale;
-                    var pos = GameController.SharedController().player.transform.TransformPoint(gen[indexCount] * GetAddValue());
+                    var pos = GameController.SharedController().player.transform.TransformPoint(offsets[indexCount] * GetAddValue());
                     // Enemies start high above the ground at a fixed height.
                     pos.y = 200;
                     newEnemy.transform.position = pos;

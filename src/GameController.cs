@@ -121,15 +121,15 @@ public class GameController : MonoBehaviour {
 		ChangeQuality(true);
 		isUsingControls = false;
 
-		int label = Controller.GetLevel();
+		int level = Controller.GetLevel();
 		collectedCurrency = 0;
 		battleWonCount = 0;
 		adventuresCompleteBonus = 0;
 		achLabelShowCount = 0;
 		helpLabelShowCount = 0;
-		label = Controller.GetLevel();
+		level = Controller.GetLevel();
 		uiController.UpdateGameplayLevel();
-		prevLevel = label;
+		prevLevel = level;
 		UpdateData(0);
 		state = Constants.GameState.kGameStateNotStarted;
 		StartCoroutine(HideLoadingPanel());
@@ -299,7 +299,7 @@ public class GameController : MonoBehaviour {
 		if (state != Constants.GameState.kGameStateEnded) {
 			state = Constants.GameState.kGameStateEnded;
 			// "n0" adds group separators, for example "4,000" in an English culture.
-			ShowMessage("你赢了!!\n" + 4000.ToString("n0") + " 点", 3f);
+			ShowMessage("你赢了!!\n" + BattlesController.awardValue.ToString("n0") + " 点", 3f);
 			uiController.DisableGameQuitButton();
 			Invoke ("ShowBattlesWonAfterDelay", 3f);
 		}
@@ -462,17 +462,14 @@ public class GameController : MonoBehaviour {
 		}
 		collectedCurrency += val;
 		uiController.UpdateGameplayCurrencyText(collectedCurrency);
-		int level;
-		level = Controller.GetLevel();
+		int level = Controller.GetLevel();
 		uiController.UpdateGameplayLevel();
 
 		// Comparing with prevLevel plays the level-up sound and notice once per increase.
 		if (level > prevLevel) {
 			prevLevel = level;
 			soundManager.PlayLevelUpSound();
-			int val2 = 5;
-			string text = "等级提升";
-			ShowAchNotification(text, val2);
+			ShowAchNotification("等级提升", 5);
 		}
 		// Only positive gains in Battles count; UpdateData(0) refresh calls never do.
 		if (val > 0 && Controller.GetGameType() == Constants.GameType.kGameTypeBattles) {
@@ -783,11 +780,11 @@ public class GameController : MonoBehaviour {
 	}
 
 	void ShowStartingMessage() {
-		int ct = KTPlayerPrefs.GetInt ("OfflineGameStart");
-		ct++;
-		KTPlayerPrefs.SetInt ("OfflineGameStart", ct);
+		int startCount = KTPlayerPrefs.GetInt ("OfflineGameStart");
+		startCount++;
+		KTPlayerPrefs.SetInt ("OfflineGameStart", startCount);
 		// The persisted counter limits this hint to the first five offline starts.
-		if (ct <= 5) {
+		if (startCount <= 5) {
 			ShowAchNotification("Build your Magic and Skills in the Offline Map", 20);
 		}
 	}
@@ -799,27 +796,27 @@ public class GameController : MonoBehaviour {
 	}
 
 	public void InitializePlayer() {
-		// Loaded from a Resources folder named after the current skin; this local shadows the
-		// player field, and the clone takes the prefab's position.
-		KTPlayer player = (KTPlayer)Resources.Load (CurrentSkin + "/Player", typeof(KTPlayer));
-		KTPlayer pl = (KTPlayer)Instantiate (player);
-		pl.UpdateMaterial (0);
-		pl.UpdateTatoo (0);
-		pl.transform.position = player.transform.position;
-		pl.transform.localScale = Vector3.one;
+		// Loaded from a Resources folder named after the current skin; the clone takes the
+		// prefab's position.
+		KTPlayer prefab = (KTPlayer)Resources.Load (CurrentSkin + "/Player", typeof(KTPlayer));
+		KTPlayer newPlayer = Instantiate (prefab);
+		newPlayer.UpdateMaterial (0);
+		newPlayer.UpdateTatoo (0);
+		newPlayer.transform.position = prefab.transform.position;
+		newPlayer.transform.localScale = Vector3.one;
 		// Network components are stripped for offline play.
-		Destroy (pl.gameObject.GetComponent<PhotonView> ());
-		Destroy (pl.gameObject.GetComponent<NetworkCharacter> ());
+		Destroy (newPlayer.gameObject.GetComponent<PhotonView> ());
+		Destroy (newPlayer.gameObject.GetComponent<NetworkCharacter> ());
 		// The energy bar is reached through NetworkHealth, so it is queued for destruction before
 		// that component.
-		Destroy (pl.gameObject.GetComponent<NetworkHealth>().energyBar.transform.gameObject);
-		Destroy (pl.gameObject.GetComponent<NetworkHealth> ());
+		Destroy (newPlayer.gameObject.GetComponent<NetworkHealth>().energyBar.transform.gameObject);
+		Destroy (newPlayer.gameObject.GetComponent<NetworkHealth> ());
 		if (magicItemsParent) {
 			magicItemsParent.SetActive (true);
 		}
 		CheckForGiantBosses ();
 		uiController.InitializeHealth (Controller.GetStrength ());
-		InitializeItems (pl, false);
+		InitializeItems (newPlayer, false);
 		ShowStartingMessage ();
 	}
 

@@ -1,6 +1,3 @@
-/// <summary>
-/// Game UI.
-/// </summary>
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
@@ -658,10 +655,8 @@ public class GameUI : BaseUIPanel
 
         // Fill is progress within the current level band; for example current 1000, next 2000 and
         // total 1500 give 0.5. If both bounds are equal, this divides by zero.
-        float tempCurrentLevelRange = Controller.GetCurrentLevelValue();
-        float tempRange = nextLevelValue;
-        float tempValue = totalCurrency;
-        levelProgressSlider.fillAmount = (tempValue - tempCurrentLevelRange) / (tempRange - tempCurrentLevelRange);
+        float currentLevelValue = Controller.GetCurrentLevelValue();
+        levelProgressSlider.fillAmount = (totalCurrency - currentLevelValue) / (nextLevelValue - currentLevelValue);
 
         UpdatePointsCollectedUI(collectedCurrency);
     }
