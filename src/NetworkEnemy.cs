@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 
 using UnityEngine;
@@ -35,12 +34,12 @@ public class NetworkEnemy : Photon.MonoBehaviour
 		// Only the view's owner drives the enemy's logic; the others just replay RPCs and
 		// interpolate.
 		this.enemy.isControllable = base.photonView.isMine;
-		this.enemy.onProvoked += new Action<KTPlayer, bool>(this.OnProvoked);
-		this.enemy.onAttack += new Action(this.OnAttack);
-		this.enemy.onBecomeSafe += new Action(this.OnBecomeSafe);
-		this.enemy.onEndAttack += new Action(this.OnEndAttack);
-		this.enemy.onApplyDamage += new Action<int, int>(this.OnApplyDamage);
-		this.enemy.onRemove += new Action<bool>(this.OnRemove);
+		this.enemy.onProvoked += this.OnProvoked;
+		this.enemy.onAttack += this.OnAttack;
+		this.enemy.onBecomeSafe += this.OnBecomeSafe;
+		this.enemy.onEndAttack += this.OnEndAttack;
+		this.enemy.onApplyDamage += this.OnApplyDamage;
+		this.enemy.onRemove += this.OnRemove;
 		// The master client claims every enemy at start, so enemy logic begins on one machine.
 		if (PhotonNetwork.isMasterClient)
 		{
@@ -52,12 +51,12 @@ public class NetworkEnemy : Photon.MonoBehaviour
 	{
 		if (this.enemy)
 		{
-			this.enemy.onProvoked -= new Action<KTPlayer, bool>(this.OnProvoked);
-			this.enemy.onAttack -= new Action(this.OnAttack);
-			this.enemy.onBecomeSafe -= new Action(this.OnBecomeSafe);
-			this.enemy.onEndAttack -= new Action(this.OnEndAttack);
-			this.enemy.onApplyDamage -= new Action<int, int>(this.OnApplyDamage);
-			this.enemy.onRemove -= new Action<bool>(this.OnRemove);
+			this.enemy.onProvoked -= this.OnProvoked;
+			this.enemy.onAttack -= this.OnAttack;
+			this.enemy.onBecomeSafe -= this.OnBecomeSafe;
+			this.enemy.onEndAttack -= this.OnEndAttack;
+			this.enemy.onApplyDamage -= this.OnApplyDamage;
+			this.enemy.onRemove -= this.OnRemove;
 		}
 	}
 
@@ -105,8 +104,7 @@ public class NetworkEnemy : Photon.MonoBehaviour
 
 	private IEnumerator CallProvoked(KTPlayer player, bool isForced)
 	{
-		// The 0.5 s wait matches PhotonMatchMaker.ownershipTransferCallDelay.
-		yield return new WaitForSeconds(0.5f);
+		yield return new WaitForSeconds(PhotonMatchMaker.ownershipTransferCallDelay);
 
 		this.enemy.isControllable = base.photonView.isMine;
 		if (base.photonView.isMine)
@@ -126,11 +124,11 @@ public class NetworkEnemy : Photon.MonoBehaviour
 	private void Provoked(bool isForced, int viewId)
 	{
 		this.CheckToSetupReferences();
-        // Find returns null if the player's view has not been created on this client yet, or the
-        // player has left; the enemy is then not provoked here.
-        PhotonView photonView = PhotonView.Find(viewId);
-        KTPlayer get_player = photonView ? photonView.GetComponent<KTPlayer>() : null;
-		this.enemyActions.Provoked(get_player, isForced);
+		// Find returns null if the player's view has not been created on this client yet, or the
+		// player has left; the enemy is then not provoked here.
+		PhotonView playerView = PhotonView.Find(viewId);
+		KTPlayer player = playerView ? playerView.GetComponent<KTPlayer>() : null;
+		this.enemyActions.Provoked(player, isForced);
 	}
 
 	private void OnAttack()
@@ -233,7 +231,7 @@ public class NetworkEnemy : Photon.MonoBehaviour
 	/// </summary>
 	private IEnumerator CallCanBeEaten(bool canBeEaten)
 	{
-		yield return new WaitForSeconds(0.5f);
+		yield return new WaitForSeconds(PhotonMatchMaker.ownershipTransferCallDelay);
 		if (base.photonView.isMine)
 		{
 			base.photonView.RPC("SetEnemyCanBeEaten", PhotonTargets.All, new object[]
@@ -374,6 +372,5 @@ public class NetworkEnemy : Photon.MonoBehaviour
 				}
 			}
 		}
-		yield break;
 	}
 }

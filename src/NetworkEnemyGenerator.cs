@@ -20,19 +20,19 @@ public class NetworkEnemyGenerator : MonoBehaviour
 		{
 			Vector3 position = this.giantSpawnPoints[i].position;
 			// Needs prefabs Giant_1 through Giant_N under GiantBosses, one for each spawn point.
-			GameObject gameObject = PhotonNetwork.InstantiateSceneObject("GiantBosses/Giant_" + (i + 1), position, Quaternion.identity, 0, null);
-			PhotonMatchMaker.SharedInstance().AddEnemy(gameObject.GetComponent<NetworkEnemy>());
+			GameObject giant = PhotonNetwork.InstantiateSceneObject("GiantBosses/Giant_" + (i + 1), position, Quaternion.identity, 0, null);
+			PhotonMatchMaker.SharedInstance().AddEnemy(giant.GetComponent<NetworkEnemy>());
 		}
 	}
 
 	private void GenerateNormalEnemies()
 	{
-		Transform transform = GameController.SharedController().surpriseObjectController.transform;
+		Transform spots = GameController.SharedController().surpriseObjectController.transform;
 		// Picks half the children, rounded down, e.g. 5 of 11.
-		int[] randomUniqueIndexes = GameController.SharedController().surpriseObjectController.GetRandomUniqueIndexes(transform.childCount, transform.childCount / 2);
+		int[] randomUniqueIndexes = GameController.SharedController().surpriseObjectController.GetRandomUniqueIndexes(spots.childCount, spots.childCount / 2);
 		for (int i = 0; i < randomUniqueIndexes.Length; i++)
 		{
-			Transform child = transform.GetChild(randomUniqueIndexes[i]);
+			Transform child = spots.GetChild(randomUniqueIndexes[i]);
 			// Spawns only on inactive children, then activates them so the same spot isn't used
 			// again.
 			if (!child.gameObject.activeSelf)
@@ -40,14 +40,14 @@ public class NetworkEnemyGenerator : MonoBehaviour
 				child.gameObject.SetActive(true);
 				if (child.GetComponent<ParticleSystem>())
 				{
-					UnityEngine.Object.Destroy(child.GetComponent<ParticleSystem>());
+					Destroy(child.GetComponent<ParticleSystem>());
 				}
 				Vector3 position = child.position;
-				// Range with int arguments excludes the upper bound, so num runs from 1 to
+				// Range with int arguments excludes the upper bound, so enemyNumber runs from 1 to
 				// maxNormalEnemies.
-				int num = UnityEngine.Random.Range(0, this.maxNormalEnemies) + 1;
-				GameObject gameObject = PhotonNetwork.InstantiateSceneObject("NormalEnemies/Enemy_" + num, position, Quaternion.identity, 0, null);
-				PhotonMatchMaker.SharedInstance().AddEnemy(gameObject.GetComponent<NetworkEnemy>());
+				int enemyNumber = UnityEngine.Random.Range(0, this.maxNormalEnemies) + 1;
+				GameObject enemy = PhotonNetwork.InstantiateSceneObject("NormalEnemies/Enemy_" + enemyNumber, position, Quaternion.identity, 0, null);
+				PhotonMatchMaker.SharedInstance().AddEnemy(enemy.GetComponent<NetworkEnemy>());
 			}
 		}
 	}

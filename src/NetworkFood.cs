@@ -21,6 +21,6 @@ public class NetworkFood : Photon.MonoBehaviour
 	public void DestroySelf()
 	{
 		this.RequestOwnership();
-		base.Invoke("DestroyAfterDelay", 0.5f);
+		base.Invoke("DestroyAfterDelay", PhotonMatchMaker.ownershipTransferCallDelay);
 	}
 }

@@ -28,7 +28,7 @@ public class NetworkFoodConfigurer : Photon.MonoBehaviour
 			Transform child = this.foodItemsParent.GetChild(i);
 			if (child.GetComponent<PhotonView>())
 			{
-				UnityEngine.Object.Destroy(child.GetComponent<PhotonView>());
+				Destroy(child.GetComponent<PhotonView>());
 			}
 		}
 	}

@@ -23,33 +23,33 @@ public class NetworkHealth : MonoBehaviour
 		// White marks "not captured yet", so the bar's own color is read only once.
 		if (this.defaultColor == Color.white)
 		{
-			FilledRendererUGUI component = this.energyBar.gameObject.GetComponent<FilledRendererUGUI>();
-			this.defaultColor = component.spriteBarColor;
+			FilledRendererUGUI filledRenderer = this.energyBar.gameObject.GetComponent<FilledRendererUGUI>();
+			this.defaultColor = filledRenderer.spriteBarColor;
 		}
 	}
 
 	public void SetDefaultColor()
 	{
-		FilledRendererUGUI component = this.energyBar.gameObject.GetComponent<FilledRendererUGUI>();
-		component.spriteBarColor = this.defaultColor;
+		FilledRendererUGUI filledRenderer = this.energyBar.gameObject.GetComponent<FilledRendererUGUI>();
+		filledRenderer.spriteBarColor = this.defaultColor;
 	}
 
 	public void SetCurrentValue(int updatedHealth)
 	{
 		this.energyBar.SetValueCurrent(updatedHealth);
-		FilledRendererUGUI component = this.energyBar.gameObject.GetComponent<FilledRendererUGUI>();
+		FilledRendererUGUI filledRenderer = this.energyBar.gameObject.GetComponent<FilledRendererUGUI>();
 		// At 10 or less the bar turns red, at 11 to 30 yellow; it does not go back to default
 		// here.
 		if (updatedHealth <= 10)
 		{
-			if (component.spriteBarColor != Color.red)
+			if (filledRenderer.spriteBarColor != Color.red)
 			{
-				component.spriteBarColor = Color.red;
+				filledRenderer.spriteBarColor = Color.red;
 			}
 		}
-		else if (updatedHealth <= 30 && component.spriteBarColor != Color.yellow)
+		else if (updatedHealth <= 30 && filledRenderer.spriteBarColor != Color.yellow)
 		{
-			component.spriteBarColor = Color.yellow;
+			filledRenderer.spriteBarColor = Color.yellow;
 		}
 		// The bar hides at zero or below.
 		if (updatedHealth <= 0)

@@ -50,25 +50,25 @@ public class PhotonMatchMaker : Photon.PunBehaviour
 	private void Awake()
 	{
 		sharedInstance = this;
-		// -1 is Unity's SleepTimeout.NeverSleep, which keeps the screen on during matches.
-		Screen.sleepTimeout = -1;
+		// Keeps the screen on during matches.
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 	}
 
 	private void Start()
 	{
 		this.ConnectToServer();
-		this.matchMakerPopup.onTimerEnd += new Action(this.OnTimerEnd);
-		this.matchMakerPopup.onCloseButtonPressed += new Action(this.OnPopupClosePressed);
+		this.matchMakerPopup.onTimerEnd += this.OnTimerEnd;
+		this.matchMakerPopup.onCloseButtonPressed += this.OnPopupClosePressed;
 	}
 
 	private void OnDestroy()
 	{
 		base.StopCoroutine("ShowRefreshButton");
-		this.matchMakerPopup.onTimerEnd -= new Action(this.OnTimerEnd);
-		this.matchMakerPopup.onCloseButtonPressed -= new Action(this.OnPopupClosePressed);
+		this.matchMakerPopup.onTimerEnd -= this.OnTimerEnd;
+		this.matchMakerPopup.onCloseButtonPressed -= this.OnPopupClosePressed;
 		this.LeaveRoom();
 		this.onGameEnd = null;
-		UnityEngine.Object.Destroy(sharedInstance);
+		Destroy(sharedInstance);
 	}
 
 	private void OnApplicationPause(bool pause)
@@ -102,7 +102,7 @@ public class PhotonMatchMaker : Photon.PunBehaviour
 			base.StartCoroutine("ShowRefreshButton");
 			PhotonNetwork.PhotonServerSettings.AppID = appId;
 			// The version string separates rooms, so only clients with the same version meet.
-			PhotonNetwork.ConnectUsingSettings("2.0");
+			PhotonNetwork.ConnectUsingSettings(version);
 		}
 	}
 
@@ -110,27 +110,26 @@ public class PhotonMatchMaker : Photon.PunBehaviour
 	{
 		yield return new WaitForSecondsRealtime(4f);
 		this.matchMakerPopup.ShowRefreshButton(true);
-		yield break;
 	}
 
 	private void CheckForGameStart(bool isMe)
 	{
 		int playerCount = PhotonNetwork.room.PlayerCount;
-		int num = PhotonNetwork.room.MaxPlayers - playerCount;
+		int missingPlayers = PhotonNetwork.room.MaxPlayers - playerCount;
 		string text = "玩家";
-		if (num > 1)
+		if (missingPlayers > 1)
 		{
 			text = "玩家";
 		}
 		// A join during a running match shows no waiting popup over the game.
 		if (!this.isGameInProgress)
 		{
-			this.matchMakerPopup.Show("加入游戏。等待 " + num + text + "!");
+			this.matchMakerPopup.Show("加入游戏。等待 " + missingPlayers + text + "!");
 			this.matchMakerPopup.ShowLeaveButton(true);
 			this.matchMakerPopup.ShowCloseButton(false);
 		}
 		// Closes the room once it holds six players, so no one else can join.
-		if (playerCount == 6)
+		if (playerCount == maxPlayers)
 		{
 			PhotonNetwork.room.IsOpen = false;
 		}
@@ -147,31 +146,31 @@ public class PhotonMatchMaker : Photon.PunBehaviour
 		this.matchMakerPopup.Hide();
 		this.matchMakerPopup.ShowLeaveButton(false);
 		this.matchMakerPopup.ShowCloseButton(false);
-		PhotonPlayer[] array = PhotonNetwork.playerList;
+		PhotonPlayer[] players = PhotonNetwork.playerList;
 		// Sorting by actor ID gives each client a different spawn index, 0 to 5, on every machine.
-		array = (from p in array.ToList()
+		players = (from p in players
 		orderby p.ID
-		select p).ToArray<PhotonPlayer>();
-		int num = 0;
-		for (int i = 0; i < array.Length; i++)
+		select p).ToArray();
+		int spawnIndex = 0;
+		for (int i = 0; i < players.Length; i++)
 		{
-			if (array[i].IsLocal)
+			if (players[i].IsLocal)
 			{
-				num = i;
+				spawnIndex = i;
 				break;
 			}
 		}
 		Camera.main.GetComponent<AudioListener>().enabled = false;
 		// Assumes at least as many spawn points as players; the spawn is lifted 2 units above the
 		// point.
-		Vector3 position = GameController.SharedController().spawnPoints[num].transform.position + new Vector3(0f, 2f, 0f);
-		int id = array[num].ID;
+		Vector3 position = GameController.SharedController().spawnPoints[spawnIndex].transform.position + new Vector3(0f, 2f, 0f);
+		int id = players[spawnIndex].ID;
 		int textureIndex = Controller.GetTextureIndex(0);
 		int tatooIndex = Controller.GetTatooIndex(0);
 		int strength = Controller.GetStrength();
 		string userName = Controller.GetUserName();
 		this.myId = id;
-		GameObject gameObject = PhotonNetwork.Instantiate(GameController.SharedController().CurrentSkin + "/Player", position, Quaternion.identity, 0, new object[]
+		GameObject playerObject = PhotonNetwork.Instantiate(GameController.SharedController().CurrentSkin + "/Player", position, Quaternion.identity, 0, new object[]
 		{
 			textureIndex,
 			tatooIndex,
@@ -180,8 +179,8 @@ public class PhotonMatchMaker : Photon.PunBehaviour
 			PhotonNetwork.player.UserId
 		});
 		GameController.SharedController().StartOnlineGame(true);
-		GameController.SharedController().InitializeItems(gameObject.GetComponent<KTPlayer>(), true);
-		GameController.SharedController().surpriseObjectController.SetupStartingMagicItem(gameObject.GetComponent<KTPlayer>());
+		GameController.SharedController().InitializeItems(playerObject.GetComponent<KTPlayer>(), true);
+		GameController.SharedController().surpriseObjectController.SetupStartingMagicItem(playerObject.GetComponent<KTPlayer>());
 		GameController.SharedController().uiController.chatPanel.RegisterForMessages();
 		// Only the master spawns enemies; the others receive them through Photon instantiation.
 		if (PhotonNetwork.isMasterClient && base.GetComponent<NetworkEnemyGenerator>())
@@ -238,7 +237,7 @@ public class PhotonMatchMaker : Photon.PunBehaviour
 	{
 		this.HideRefreshButton();
         
-        // Join chat_controller room, get name from room
+		// Joins the chat room named after this room.
 		ChatController.SharedController().JoinChatRoom(PhotonNetwork.room.Name);
         
 		this.CheckForGameStart(true);
@@ -257,7 +256,7 @@ public class PhotonMatchMaker : Photon.PunBehaviour
             // The room is created only if the popup is still open, so a closed popup does not make
             // a room.
             RoomOptions roomOptions = new RoomOptions();
-            roomOptions.MaxPlayers = 6;
+            roomOptions.MaxPlayers = maxPlayers;
             // PublishUserId is needed so that RemovePlayerScore can match players by UserId.
             roomOptions.PublishUserId = true;
             
@@ -276,10 +275,8 @@ public class PhotonMatchMaker : Photon.PunBehaviour
 			{
 				this.enemies[i].UpdateState(newPlayer);
 			}
-			NetworkCharacter[] array = UnityEngine.Object.FindObjectsOfType<NetworkCharacter>();
-			for (int j = 0; j < array.Length; j++)
+			foreach (NetworkCharacter networkCharacter in FindObjectsOfType<NetworkCharacter>())
 			{
-				NetworkCharacter networkCharacter = array[j];
 				networkCharacter.UpdateState(newPlayer);
 			}
 		}
@@ -357,8 +354,7 @@ public class PhotonMatchMaker : Photon.PunBehaviour
 
 	public void ShowLogText(string log)
 	{
-		Text text = this.logText;
-		text.text = text.text + log + "\n";
+		this.logText.text += log + "\n";
 	}
 
 	public void AddEnemy(NetworkEnemy enemy)
