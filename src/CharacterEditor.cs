@@ -49,7 +49,7 @@ public class CharacterEditor : MonoBehaviour {
     const int callSoundPurchasePrice = 1000;
 
     Vector3 characterInitialAngles = Vector3.zero;
-    bool isInitiallyPopuplated;
+    bool isInitiallyPopulated;
 
     Animator characterEditorPrefab;
 
@@ -72,7 +72,7 @@ public class CharacterEditor : MonoBehaviour {
 
         // The model, skin materials and button and sound lists are built once; when the panel is
         // re-enabled only the selection state is refreshed.
-        if (!isInitiallyPopuplated)
+        if (!isInitiallyPopulated)
         {
             characterAnimator = Instantiate(characterEditorPrefab, characterAnimatorParentTransform);
             characterAnimator.transform.localEulerAngles = characterEditorPrefab.transform.localEulerAngles;
@@ -98,7 +98,7 @@ public class CharacterEditor : MonoBehaviour {
             tatooTextures = Resources.LoadAll<Texture>("TatooTextures").OrderBy(t => int.Parse(t.name.Replace("Tatoo_", string.Empty))).ToArray();
 
             callSounds = Resources.LoadAll<AudioClip>("Sounds/Call").OrderBy(t => int.Parse(t.name.Replace("Player-Call-Sound_", string.Empty))).ToArray();
-            isInitiallyPopuplated = true;
+            isInitiallyPopulated = true;
 
             // The parent's starting rotation is captured once, so every reopening starts from the
             // same facing, undoing the spin from Update.

@@ -92,7 +92,6 @@ public class ChatController : MonoBehaviour, IChatClientListener
     /// </summary>
     public static ChatController SharedController()
     {
-        // is chat instance exits
         if (!sharedInstance)
         {
             sharedInstance = FindObjectOfType(typeof(ChatController)) as ChatController;

@@ -118,9 +118,9 @@ public class FullScreenMap : MonoBehaviour
         Vector3 originalPlayerPos = GameController.SharedController().player.transform.position;
         Vector3 originalRotation = GameController.SharedController().player.transform.eulerAngles;
         originalPlayerPos.y = 0;
-        Vector2 pos1 = fullScreenMapCamera.WorldToViewportPoint(originalPlayerPos);
-        Vector2 proportionalPosition1 = new Vector2(pos1.x * rect.sizeDelta.x - rect.sizeDelta.x * 0.5f, pos1.y * rect.sizeDelta.y - rect.sizeDelta.y * 0.5f);
-        playerIconRect.anchoredPosition = proportionalPosition1;
+        Vector2 playerPos = fullScreenMapCamera.WorldToViewportPoint(originalPlayerPos);
+        Vector2 playerProportionalPosition = new Vector2(playerPos.x * rect.sizeDelta.x - rect.sizeDelta.x * 0.5f, playerPos.y * rect.sizeDelta.y - rect.sizeDelta.y * 0.5f);
+        playerIconRect.anchoredPosition = playerProportionalPosition;
         // The player icon turns opposite to the yaw, since screen Z rotation runs counter to world
         // Y.
         playerIconRect.eulerAngles = new Vector3(0.0f, 0.0f, -originalRotation.y);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 
 /// <summary>
 /// PlayerPrefs wrapper that stores ints and longs under a modified key as "hash$value" strings;
@@ -104,30 +103,18 @@ public static class KTPlayerPrefs
     /// </summary>
     private static string GetKey(string key)
     {
-        String hashKey = string.Empty;
-
-        hashKey = string.Empty + ((String)key).GetHashCode() + key;
-
-        return hashKey;
+        return string.Empty + key.GetHashCode() + key;
     }
 
     private static string GetValue(int val)
     {
-        string hashVal = string.Empty;
-
         // For an int the hash equals the value, so 42 is stored as "42$42"; only the part after
         // '$' is read back.
-        hashVal = string.Empty + val.GetHashCode() + "$" + val;
-
-        return hashVal;
+        return string.Empty + val.GetHashCode() + "$" + val;
     }
 
     private static string GetLongValue(long val)
     {
-        string hashVal = string.Empty;
-
-        hashVal = string.Empty + val.GetHashCode() + "$" + val;
-
-        return hashVal;
+        return string.Empty + val.GetHashCode() + "$" + val;
     }
 }

@@ -20,7 +20,7 @@ public class MagicSpellButton : MonoBehaviour
     /// </summary>
     bool IsUnlocked()
     {
-        return Controller.GetLevel() >= unlockLevel || PlayerPrefs.GetInt(magicSpellUnlockKey + magicType, 0) != 0 ? true : false;
+        return Controller.GetLevel() >= unlockLevel || PlayerPrefs.GetInt(magicSpellUnlockKey + magicType, 0) != 0;
     }
 
     void OnEnable()
@@ -92,23 +92,23 @@ public class MagicSpellButton : MonoBehaviour
         PlayerPrefs.Save();
     }
 
-    public static void PurchaseMagicSpell(MagicType mType, int count)
+    public static void PurchaseMagicSpell(MagicType magicType, int count)
     {
-        UpdateMagicSpellCount(mType, count);
+        UpdateMagicSpellCount(magicType, count);
     }
 
-    public static int GetMagicSpellCount(MagicType mType)
+    public static int GetMagicSpellCount(MagicType magicType)
     {
-        return PlayerPrefs.GetInt(magicSpellKey + mType, 0);
+        return PlayerPrefs.GetInt(magicSpellKey + magicType, 0);
     }
 
     /// <summary>
     /// Stored per spell type under a key of the prefix plus the enum name. The total is floored at
     /// zero, so spending with none stored leaves 0.
     /// </summary>
-    public static void UpdateMagicSpellCount(MagicType mType, int count)
+    public static void UpdateMagicSpellCount(MagicType magicType, int count)
     {
-        int total = GetMagicSpellCount(mType) + count;
+        int total = GetMagicSpellCount(magicType) + count;
 
         if (total < 0)
         {
@@ -117,7 +117,7 @@ public class MagicSpellButton : MonoBehaviour
 
         // Saves at once, so spent and bought counts are kept even if the app is closed right
         // after.
-        PlayerPrefs.SetInt(magicSpellKey + mType, total);
+        PlayerPrefs.SetInt(magicSpellKey + magicType, total);
         PlayerPrefs.Save();
     }
 }

@@ -122,19 +122,19 @@ public class WakeOnTouch : MonoBehaviour {
 		while (Camera.main != null)
 		{
 			Vector3 delta = (transform.position - Camera.main.transform.position);
-			float dsq = delta.sqrMagnitude;
+			float distanceSq = delta.sqrMagnitude;
 
 			// Resets once the object is 30 units or more from the camera.
-			if (dsq >= resetDistanceSq)
+			if (distanceSq >= resetDistanceSq)
 			{
 				DoResetPlacement();
 				yield break;
 			}
 			else if (resetHeading >= -1.0f)
 			{
-				float dt = Vector3.Dot(delta.normalized, Camera.main.transform.forward);
+				float heading = Vector3.Dot(delta.normalized, Camera.main.transform.forward);
 
-				if (dt <= resetHeading)
+				if (heading <= resetHeading)
 				{
 					DoResetPlacement();
 					yield break;
